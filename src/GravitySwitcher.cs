@@ -1,0 +1,101 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public class GravitySwitcher : MonoBehaviour {
+    Vector2 standardGravity;
+
+    Button upButton;
+    Button downButton;
+    Button rightButton;
+    Button leftButton;
+
+    public bool useLeft = true, useRight = true, useUp = true, useDown = true;
+
+    void Awake () {
+        standardGravity = Physics2D.gravity;
+
+        // Forces the gravity magnitude onto the y axis and points it downward. For example, (9.8,
+        // 0) becomes (0, -9.8), and all four directions are built from this base.
+        if (Mathf.Abs(standardGravity.x) > Mathf.Abs(standardGravity.y))
+        {
+            standardGravity = new Vector2(standardGravity.y, standardGravity.x);
+        }
+
+        standardGravity = new Vector2(Mathf.Abs(standardGravity.x), -Mathf.Abs(standardGravity.y));
+
+        upButton = transform.Find("Up").GetComponent<Button>();
+        downButton = transform.Find("Down").GetComponent<Button>();
+        rightButton = transform.Find("Right").GetComponent<Button>();
+        leftButton = transform.Find("Left").GetComponent<Button>();
+
+        // The starting direction is down. Its button stays interactable and the other three are
+        // disabled until the player chooses.
+        activeButton(downButton);
+        Physics2D.gravity = standardGravity;
+        updateUI();
+    }
+
+    public void updateUI()
+    {
+        useButton(upButton, useUp);
+        useButton(downButton, useDown);
+        useButton(rightButton, useRight);
+        useButton(leftButton, useLeft);
+    }
+
+    void useButton(Button button, bool use)
+    {
+        // Disabled directions are dimmed and their Button components are destroyed, so this cannot
+        // be undone by later calls.
+        if (!use)
+        {
+            button.GetComponent<Image>().color = new Color(1, 1, 1, 0.15f);
+            Destroy(button.GetComponent<ButtonLurchController>());
+            Destroy(button.GetComponent<Button>());
+        }
+    }
+
+    public void up()
+    {
+        Time.timeScale = 1;
+        Physics2D.gravity = new Vector2(standardGravity.x, -standardGravity.y);
+        activeButton(upButton);
+    }
+
+    public void down()
+    {
+        Time.timeScale = 1;
+        Physics2D.gravity = new Vector2(standardGravity.x, standardGravity.y);
+        activeButton(downButton);
+    }
+
+    public void right()
+    {
+        Time.timeScale = 1;
+        // Swaps the components so the magnitude lies on x. With base (0, -9.8), this gives (9.8,
+        // 0).
+        Physics2D.gravity = new Vector2(-standardGravity.y, standardGravity.x);
+        activeButton(rightButton);
+    }
+
+    public void left()
+    {
+        Time.timeScale = 1;
+        Physics2D.gravity = new Vector2(standardGravity.y, standardGravity.x);
+        activeButton(leftButton);
+    }
+
+    /// <summary>
+    /// Only the current direction's button is interactable. Pressing a different direction is done
+    /// through its own button.
+    /// </summary>
+    void activeButton(Button button)
+    {
+        upButton.interactable = false;
+        downButton.interactable = false;
+        rightButton.interactable = false;
+        leftButton.interactable = false;
+        button.interactable = true;
+    }
+}

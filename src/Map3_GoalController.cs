@@ -1,0 +1,125 @@
+using UnityEngine;
+
+/// <summary>
+/// Plays the goal animation while hunter-tagged objects touch it or sit inside it. It also counts
+/// the pieces in its OwningArea.
+/// </summary>
+public class Map3_GoalController : MonoBehaviour
+{
+    public string animCondition;
+    public string[] hunterTags;
+    Animator anim;
+
+    int huntedCount;
+    bool inTrigger;
+    bool isGoaled = false;
+
+    void Start()
+    {
+        this.anim = this.GetComponent<Animator>();
+    }
+
+    /// <summary>
+    /// huntedCount only stays correct if every counted enter has a matching exit.
+    /// </summary>
+    protected void OnCollisionEnter2D(Collision2D collision)
+    {
+        if (UniversalFunc.isExist(collision.transform.tag, hunterTags))
+        {
+            this.huntedCount += 1;
+        }
+        this.updateAnimation();
+    }
+    protected void OnCollisionExit2D(Collision2D collision)
+    {
+        if (UniversalFunc.isExist(collision.transform.tag, hunterTags))
+        {
+            this.huntedCount -= 1;
+        }
+        this.updateAnimation();
+    }
+
+    protected void OnTriggerStay2D(Collider2D other)
+    {
+        this._OnTriggerStay2D(other);
+    }
+    /// <summary>
+    /// Exit runs the same check as stay, so inTrigger follows whichever hunter object was reported
+    /// last.
+    /// </summary>
+    protected void OnTriggerExit2D(Collider2D other)
+    {
+        this._OnTriggerStay2D(other);
+    }
+
+    private void _OnTriggerStay2D(Collider2D other)
+    {
+        bool _boolTemp = false;
+        if (UniversalFunc.isExist(other.transform.tag, hunterTags) == false)
+            return;
+
+        CharacterInterface character = other.transform.GetComponent<CharacterInterface>();
+        if (character != null && character.collisionStatus == CharacterInterface.CharacterStatus.Satisfy)
+        {
+            _boolTemp = (character.collisionStatus == CharacterInterface.CharacterStatus.Satisfy);
+        }
+        // Any hunter-tagged object that is not Satisfy clears inTrigger, even if another one
+        // inside is.
+        this.inTrigger = _boolTemp;
+        this.updateAnimation();
+    }
+
+    private void updateAnimation()
+    {
+        bool isGoaded = inTrigger || (this.huntedCount > 0);
+
+        // The animator is written only when the state flips.
+        if (this.isGoaled != isGoaded)
+        {
+            this.isGoaled = !this.isGoaled;
+            this.anim.SetBool(this.animCondition, this.isGoaled);
+        }
+    }
+
+    /// <summary>
+    /// Needs a child named "OwningArea" with a Collider2D. If a tag is listed twice in hunterTags,
+    /// its objects are counted twice.
+    /// </summary>
+    public int getOwnedObjects()
+    {
+        Collider2D owningArea = transform.Find("OwningArea").GetComponent<Collider2D>();
+
+        System.Collections.Generic.List<CharacterInterface> ownedCharacters = new System.Collections.Generic.List<CharacterInterface>();
+
+        foreach (string tag in this.hunterTags)
+        {
+            GameObject[] gameObjects = GameObject.FindGameObjectsWithTag(tag);
+            foreach (GameObject gameObject in gameObjects)
+            {
+                CharacterInterface character = gameObject.GetComponent<CharacterInterface>();
+                if (character != null)
+                {
+                    // Each counted character must have its own Collider2D.
+                    if (this.isCollide(character.GetComponent<Collider2D>(), owningArea)){
+                        ownedCharacters.Add(character);
+                    }
+                }
+            }
+        }
+        return ownedCharacters.Count;
+    }
+    private bool isCollide(Collider2D rectTransfom1, Collider2D rectTransform2)
+    {
+        Vector2 ransfom1MinPosition = (Vector2)rectTransfom1.bounds.min;
+        Vector2 ransfom1MaxPosition = (Vector2)rectTransfom1.bounds.max;
+        Vector2 ransfom2MinPosition = (Vector2)rectTransform2.bounds.min;
+        Vector2 ransfom2MaxPosition = (Vector2)rectTransform2.bounds.max;
+
+        // This compares bounding boxes only, with inclusive edges, so boxes that just touch count.
+        // Z is ignored.
+        return ransfom1MaxPosition.x >= ransfom2MinPosition.x &&
+            ransfom1MinPosition.x <= ransfom2MaxPosition.x &&
+            ransfom1MaxPosition.y >= ransfom2MinPosition.y &&
+            ransfom1MinPosition.y <= ransfom2MaxPosition.y;
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// Holds no state and does nothing per frame.
+/// </summary>
+public class UMSimulateController :  MonoBehaviour
+{
+	// Use this for initialization
+	void Start ()
+    {
+		
+	}
+	
+	// Update is called once per frame
+	void Update ()
+    {
+		
+	}
+
+
+}
