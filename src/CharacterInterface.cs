@@ -214,8 +214,8 @@ public class CharacterInterface : MonoBehaviour
 
     protected bool isInside(Transform otherTransform)
     {
-        Line minBound = collidersBound(transform);
-        Line maxBound = collidersBound(otherTransform);
+        Line2 minBound = collidersBound(transform);
+        Line2 maxBound = collidersBound(otherTransform);
         // Containment is tested both ways, so either box lying inside the other counts.
         return isInside(minBound, maxBound) || isInside(maxBound, minBound);
     }
@@ -223,7 +223,7 @@ public class CharacterInterface : MonoBehaviour
     /// <summary>
     /// Returns the union of all Collider2D bounds on the object, or null when it has none.
     /// </summary>
-    private Line collidersBound(Transform transform)
+    private Line2 collidersBound(Transform transform)
     {
         Vector2 min = new Vector2(0.0f, 0.0f);
         Vector2 max = new Vector2(0.0f, 0.0f);
@@ -251,14 +251,14 @@ public class CharacterInterface : MonoBehaviour
             return null;
         }
 
-        return new Line(min, max);
+        return new Line2(min, max);
     }
 
     /// <summary>
     /// The outer box grows by broaden on every side. Left and bottom edges are inclusive, right and
     /// top strict. With outer x 0..10 and broaden 1, inner x from -1 up to just under 11 passes.
     /// </summary>
-    private bool isInside(Line minBound, Line maxBound)
+    private bool isInside(Line2 minBound, Line2 maxBound)
     {
         maxBound.p1.x -= broaden;
         maxBound.p1.y -= broaden;

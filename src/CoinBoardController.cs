@@ -29,7 +29,7 @@ public class CoinBoardController : MonoBehaviour {
 	public void showShopCoin(){
 		if(shopCoin == null){
 			Transform preload = Resources.Load("ShopCoins", typeof (Transform)) as Transform;
-			Canvas canvas = UniGOFunc.getParent(transform,typeof(Canvas));
+			Transform canvas = UniGOFunc.getParent(transform,typeof(Canvas));
 			shopCoin = UniGOFunc.Instantiate(preload,canvas).GetComponent<ShopCoinController>();
 		}
 

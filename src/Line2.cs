@@ -3,6 +3,8 @@ using UnityEngine;
 public class Line2 {
 	public Vector2 startPoint;
 	public Vector2 endPoint;
+	public ref Vector2 p1 => ref startPoint;
+	public ref Vector2 p2 => ref endPoint;
 
 	public Line2(Vector2 startPoint,Vector2 endPoint){
 		this.startPoint = startPoint;

@@ -84,7 +84,7 @@ public class Map3_GameStateController : MonoBehaviour
         levelCompleteController.numberOfStar = parameter.numberOfStar;
         levelCompleteController.parameters = new LevelCompleteController.LevelComplete_Parameter[]
         {
-            new LevelCompleteController.LevelComplete_Parameter(GameLanguage.getText("Map3LCWoodParam"), parameter.collectedWood.ToString(), color: "32B000FF"),
+            new LevelCompleteController.LevelComplete_Parameter(GameLanguage.getText("Map3LCWoodParam"), parameter.collectedWood.ToString(), valueColor: "32B000FF"),
             new LevelCompleteController.LevelComplete_Parameter(GameLanguage.getText("Map3LCCoinParam"), gainedCoin.ToString()),
             new LevelCompleteController.LevelComplete_Parameter(GameLanguage.getText("Map3LCTotalCoinParam"), totalCoin.ToString())
         };
@@ -182,7 +182,7 @@ public class Map3_GameStateController : MonoBehaviour
         levelCompleteController.numberOfStar = 0;
         levelCompleteController.parameters = new LevelCompleteController.LevelComplete_Parameter[]
         {
-            new LevelCompleteController.LevelComplete_Parameter(GameLanguage.getText("Map3LCWoodParam"), parameter.collectedWood.ToString(), color: "32B000FF"),
+            new LevelCompleteController.LevelComplete_Parameter(GameLanguage.getText("Map3LCWoodParam"), parameter.collectedWood.ToString(), valueColor: "32B000FF"),
             new LevelCompleteController.LevelComplete_Parameter(GameLanguage.getText("Map3LCCoinParam"), gainedCoin.ToString()),
             new LevelCompleteController.LevelComplete_Parameter(GameLanguage.getText("Map3LCTotalCoinParam"), totalCoin.ToString())
         };

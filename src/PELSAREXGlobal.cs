@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Firebase;
 using Firebase.Analytics;
-using UnityEngine.SocialPlatforms;
 
 public class PELSAREXGlobal : MonoBehaviour
 {

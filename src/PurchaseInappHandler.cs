@@ -103,7 +103,7 @@ public class PurchaseInappHandler : MonoBehaviour {
                 sc.addCoin(addvalue);
             }
         } else {
-            onSuccessEvent(addvalue);
+            onSuccessEvent.Invoke(addvalue);
         }
     }
 

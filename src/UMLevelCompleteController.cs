@@ -27,6 +27,8 @@ public class UMLevelCompleteController : MonoBehaviour
 	[System.NonSerialized] public bool levelFinish = false;
 	[System.NonSerialized] public LevelComplete_Parameter[] parameters = {};
 	[System.NonSerialized] public bool win = true;
+	[System.NonSerialized] public bool useNextLevelButton = true;
+	[System.NonSerialized] public UnityEngine.Events.UnityEvent onNextLevel, onResetButton, onMainMenu;
 	private void Start()
 	{
 		UpdateValue();
@@ -53,13 +55,13 @@ public class UMLevelCompleteController : MonoBehaviour
 		if (!win)
 		{
 			title.text = GameLanguage.getText("LF");
-			// A lost level never offers a next level. A won level with levelFinish set drops the
-			// button as well.
+			// A lost level never offers a next level. A won level with levelFinish set, or without
+			// useNextLevelButton, drops the button as well.
 			Destroy(button.Find("Next level Button").gameObject);
 		}
 		else
 			title.text = GameLanguage.getText("LC");
-		if (win && levelFinish)
+		if (win && (levelFinish || !useNextLevelButton))
 		{
 			Destroy(button.Find("Next level Button").gameObject);
 		}
@@ -108,16 +110,19 @@ public class UMLevelCompleteController : MonoBehaviour
 	{
 		// Every button shows an interstitial before switching scene.
 		GlobalFunction.showIntersitialAds();
+		if (onNextLevel != null) { onNextLevel.Invoke(); return; }
 		SceneSwitch.loadNextLevel();
 	}
 	public void resetButton()
 	{
 		GlobalFunction.showIntersitialAds();
+		if (onResetButton != null) { onResetButton.Invoke(); return; }
 		SceneSwitch.loadScene();
 	}
 	public void mainMenuButton()
 	{
 		GlobalFunction.showIntersitialAds();
+		if (onMainMenu != null) { onMainMenu.Invoke(); return; }
 		SceneSwitch.loadParentScene();
 	}
 }

@@ -1,0 +1,117 @@
+// Stands in for Unity's uGUI: Canvas and the UnityEngine.UI components. They hold what is set on
+// them; nothing is laid out, drawn or raycast. Button and Toggle answer the host's OnPointerClick.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public sealed class Canvas : Behaviour
+    {
+        public int sortingOrder { get; set; }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : UIBehaviour
+    {
+        public virtual Color color { get; set; } = Color.white;
+    }
+
+    public abstract class MaskableGraphic : Graphic { }
+
+    public class Image : MaskableGraphic
+    {
+        [SerializeField] float m_FillAmount = 1f;
+        public Sprite sprite { get; set; }
+        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture { get; set; }
+        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+    }
+
+    public class Text : MaskableGraphic
+    {
+        [SerializeField] string m_Text = "";
+        /// <summary>Null reads back as "", as in Unity.</summary>
+        public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable { get; set; } = true;
+    }
+
+    /// <summary>OnPointerClick invokes onClick when the button is active, enabled and interactable.</summary>
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && interactable) onClick.Invoke();
+        }
+    }
+
+    /// <summary>Setting isOn to a different value raises onValueChanged; OnPointerClick flips it when interactable.</summary>
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+
+        [SerializeField] bool m_IsOn;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+
+        public bool isOn
+        {
+            get => m_IsOn;
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                onValueChanged?.Invoke(value);
+            }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && interactable) isOn = !isOn;
+        }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
+
+        [NonSerialized] Vector2 m_Velocity;
+
+        public RectTransform content { get; set; }
+        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+        public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
+        public virtual void StopMovement() => m_Velocity = Vector2.zero;
+    }
+
+    public abstract class LayoutGroup : UIBehaviour { }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        public float spacing { get; set; }
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
+    public class CanvasScaler : UIBehaviour
+    {
+        public float referencePixelsPerUnit { get; set; } = 100f;
+    }
+
+    public class AspectRatioFitter : UIBehaviour
+    {
+        public float aspectRatio { get; set; } = 1f;
+    }
+}
