@@ -22,6 +22,7 @@ public abstract class GameTest : IDisposable
         GameGlobalEnviroment.mapID = -1;
         GameGlobalEnviroment.levelID = -1;
         UMLevelInitializer.useOffical = true;
+        SceneSwitch.standardGravity = new Vector2(float.NaN, float.NaN);
         Screen.SetResolution(1280, 720, true);
         SceneManager.SetStartScene("StartMenu");
     }
