@@ -308,7 +308,7 @@ public class CastingColliderController : MonoBehaviour
     {
         Vector2 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         Vector2 playerPos = transform.position;
-        RaycastHit2D hit = circleHit(mousePos, (mousePos - playerPos).magnitude, new string[] { "Goal", "Hunter" });
+        RaycastHit2D hit = circleHit(mousePos - playerPos, (mousePos - playerPos).magnitude, new string[] { "Goal", "Hunter" });
 
         if (hit.transform != null)
         {
