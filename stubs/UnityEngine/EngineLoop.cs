@@ -58,6 +58,7 @@ namespace UnityEngine
 
         public static void Step(float deltaTime = DefaultDeltaTime)
         {
+            DestroyDue();
             SceneManagement.SceneManager.LoadPending();
             Time.Advance(deltaTime);
             foreach (MonoBehaviour mb in Behaviours())
@@ -72,9 +73,15 @@ namespace UnityEngine
             inEndOfFrame = true;
             ResumeCoroutines(c => c.waitingFor is WaitForEndOfFrame);
             inEndOfFrame = false;
+            DestroyDue();
+            Input.EndFrame();
+        }
+
+        /// <summary>What the host destroyed between frames goes before the next frame starts.</summary>
+        static void DestroyDue()
+        {
             foreach (var entry in destroyQueue.ToArray())
                 if (entry.at <= Time.time + 1e-5f) { destroyQueue.Remove(entry); DestroyNow(entry.target); }
-            Input.EndFrame();
         }
 
         static bool Runnable(MonoBehaviour mb) => Object.Alive(mb) && mb.enabled && mb.awoken && mb.gameObject.activeInHierarchy;
