@@ -104,6 +104,7 @@ public class Map3_GameStateController : MonoBehaviour
         {
             GamePref.addStar(GameGlobalEnviroment.mapID, GameGlobalEnviroment.levelID, starNumber - currentLevelStar);
         }
+        GamePref.addCoin(coinNumber);
     }
 
     /// <summary>
