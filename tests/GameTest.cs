@@ -23,7 +23,6 @@ public abstract class GameTest : IDisposable
         GameGlobalEnviroment.levelID = -1;
         UMLevelInitializer.useOffical = true;
         SceneSwitch.standardGravity = new Vector2(float.NaN, float.NaN);
-        Screen.SetResolution(1280, 720, true);
         SceneManager.SetStartScene("StartMenu");
     }
 

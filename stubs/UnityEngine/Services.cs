@@ -123,6 +123,7 @@ namespace UnityEngine
             Screen.width = width;
             Screen.height = height;
         }
+        static Screen() { EngineLoop.Resetting += () => { SetResolution(1280, 720, true); dpi = 160; }; }
     }
 
     /// <summary>The main camera: screen pixels are world units.</summary>
