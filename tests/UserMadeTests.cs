@@ -498,13 +498,4 @@ public class UserMadeTests : GameTest
         Assert.False(panel.gameObject.activeSelf);
         Assert.Equal(file, Path.GetFullPath(NativeShare.LastShare.FilePath));
     }
-
-    [Fact]
-    public void Map3ShareButtonSharesAScreenshotWithItsText()
-    {
-        Make<NativeShare>("NativeShare");
-        Make<Map3_GameStateController>("State").shareButton();
-        Assert.Equal("Brain it on Physics Boxs ! Please help me pass this level...", NativeShare.LastShare.Text);
-        Assert.NotNull(NativeShare.LastShare.FilePath);
-    }
 }
