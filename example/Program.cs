@@ -46,7 +46,7 @@ public static class Program
         var buttons = new (string name, UnityAction click)[]
         {
             ("Play", start.PlayButton), ("Exit", start.exitButton), ("Rate", start.rateButton),
-            ("MoreGames", start.moreGameButton), ("Shop", start.shopCoinButton), ("Video", start.everyPlayButton)
+            ("MoreGames", start.moreGameButton), ("Video", start.everyPlayButton)
         };
         foreach (var (name, click) in buttons)
             UI(name, content.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(click);
@@ -64,6 +64,7 @@ public static class Program
         EngineLoop.Run(3);
         foreach (Text label in askPanel.activeSelf ? askPanel.GetComponentsInChildren<Text>() : new Text[0])
             Console.WriteLine("Ask panel button: " + label.text);
+        Console.WriteLine("Coins: " + GamePref.getCoin());
         Console.WriteLine("Active scene: " + SceneManager.GetActiveScene().name);
         return 0;
     }
