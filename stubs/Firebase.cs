@@ -8,8 +8,7 @@ namespace Firebase
 {
     public enum DependencyStatus
     {
-        Available, UnavailableDisabled, UnavailableInvalid, UnavailableMissing,
-        UnavailablePermission, UnavailableUpdateRequired, UnavailableUpdating, UnavailableOther
+        Available, UnavailableOther = 7
     }
 
     public class FirebaseApp

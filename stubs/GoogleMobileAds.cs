@@ -12,11 +12,10 @@ namespace GoogleMobileAds.Api
 {
     public class CustomNativeTemplateAd { }
 
-    public enum AdPosition { Top, Bottom }
+    public enum AdPosition { Top }
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize("Banner");
         public static readonly AdSize SmartBanner = new AdSize("SmartBanner");
         readonly string name;
         AdSize(string name) { this.name = name; }

@@ -17,7 +17,6 @@ namespace UnityEngine
         internal object waitingFor;
         internal float resumeAt;
         internal bool done;
-        internal bool Runs(IEnumerator routine) => stack.Contains(routine);
     }
 
     public static class EngineLoop
@@ -27,7 +26,7 @@ namespace UnityEngine
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour owner, string method, float at, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour owner, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object target, float at)> destroyQueue = new List<(Object, float)>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static bool inEndOfFrame;
@@ -234,9 +233,7 @@ namespace UnityEngine
 
         // Invoke --------------------------------------------------------------------------------
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat) => invokes.Add((owner, method, Time.time + delay, repeat));
-        internal static void CancelInvokes(MonoBehaviour owner, string method) => invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => i.owner == owner && i.method == method);
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay) => invokes.Add((owner, method, Time.time + delay));
 
         static void RunInvokes()
         {
@@ -244,7 +241,6 @@ namespace UnityEngine
             {
                 if (entry.at > Time.time + 1e-5f || !invokes.Contains(entry)) continue;
                 invokes.Remove(entry);
-                if (entry.repeat >= 0) invokes.Add((entry.owner, entry.method, entry.at + Math.Max(entry.repeat, 1e-4f), entry.repeat));
                 if (Object.Alive(entry.owner) && entry.owner.isActiveAndEnabled) Call(entry.owner, entry.method);
             }
         }

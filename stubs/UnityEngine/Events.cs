@@ -17,13 +17,6 @@ namespace UnityEngine.Events
         [NonSerialized] internal List<Delegate> listeners = new List<Delegate>();
 
         protected void Add(Delegate call) => listeners.Add(call);
-        protected void Remove(Delegate call)
-        {
-            int i = listeners.FindIndex(d => Equals(d, call));
-            if (i >= 0) listeners.RemoveAt(i);
-        }
-        public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => 0;
 
         internal void CopyListeners(UnityEventBase source, Dictionary<object, object> map)
         {
@@ -39,7 +32,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke()
         {
             foreach (UnityAction a in listeners.ToArray().Cast<UnityAction>()) a();
@@ -50,7 +42,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> a in listeners.ToArray().Cast<UnityAction<T0>>()) a(arg0);
@@ -61,7 +52,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
         public void Invoke(T0 arg0, T1 arg1)
         {
             foreach (UnityAction<T0, T1> a in listeners.ToArray().Cast<UnityAction<T0, T1>>()) a(arg0, arg1);

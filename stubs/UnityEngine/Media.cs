@@ -14,8 +14,8 @@ namespace UnityEngine
 {
     // Textures, sprites, materials, meshes ------------------------------------------------------
 
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum TextureWrapMode { Clamp = 1 }
 
     public class Texture : Object
     {
@@ -40,8 +40,6 @@ namespace UnityEngine
             texHeight = height;
             this.textureFormat = textureFormat;
         }
-
-        public TextureFormat format => textureFormat;
 
         /// <summary>Reads from the screen, which holds no image here: the pixels stay blank.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
@@ -143,9 +141,6 @@ namespace UnityEngine
 
         public Texture2D texture => spriteTexture;
         public Rect rect => spriteRect;
-        /// <summary>In pixels from the rect's bottom-left corner, as in Unity.</summary>
-        public Vector2 pivot => spritePivot;
-        public float pixelsPerUnit => spritePixelsPerUnit;
 
         /// <summary>The pivot is given normalised (0.5, 0.5 is the centre); a rect outside the texture gives null.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
@@ -191,7 +186,6 @@ namespace UnityEngine
                 meshTriangles = (int[])value.Clone();
             }
         }
-        public Bounds bounds { get => meshBounds; set => meshBounds = value; }
 
         public void RecalculateNormals() { }
         public void RecalculateBounds()
@@ -209,12 +203,9 @@ namespace UnityEngine
         public Mesh mesh { get => filterMesh; set => filterMesh = value; }
     }
 
-    /// <summary>Not a Behaviour in Unity: enabled belongs to Renderer itself.</summary>
     public class Renderer : Component
     {
-        bool rendererEnabled = true;
         Material rendererMaterial;
-        public bool enabled { get => rendererEnabled; set => rendererEnabled = value; }
         public Material material { get => rendererMaterial; set => rendererMaterial = value; }
     }
 
@@ -230,9 +221,6 @@ namespace UnityEngine
 
         /// <summary>In seconds: 0 for a placeholder clip (one not handed in by the host).</summary>
         public float length => clipFrequency > 0 ? (float)clipSamples / clipFrequency : 0f;
-        public int samples => clipSamples;
-        public int channels => clipChannels;
-        public int frequency => clipFrequency;
 
         /// <summary>How a host makes a clip of a given length: lengthSamples / frequency seconds.</summary>
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
@@ -251,14 +239,12 @@ namespace UnityEngine
     {
         AudioClip sourceClip;
         bool sourceLoop;
-        float sourceVolume = 1f;
         [NonSerialized] bool playing;
         [NonSerialized] float playedAt, oneShotsEndAt;
         [NonSerialized] List<AudioClip> oneShots;
 
         public AudioClip clip { get => sourceClip; set => sourceClip = value; }
         public bool loop { get => sourceLoop; set => sourceLoop = value; }
-        public float volume { get => sourceVolume; set => sourceVolume = Mathf.Clamp01(value); }
 
         /// <summary>Not Unity's: every clip passed to PlayOneShot, in order.</summary>
         public List<AudioClip> playedOneShots => oneShots ??= new List<AudioClip>();
@@ -313,17 +299,16 @@ namespace UnityEngine
 
         /// <summary>Matches the state's name alone or with its layer ("Base Layer.Name").</summary>
         public bool IsName(string name) => stateName != null && (name == stateName || name == "Base Layer." + stateName);
-        public float normalizedTime => startTime;
     }
 
     /// <summary>
-    /// Parameters exist once set (no controller declares them); a trigger stays set, as no transition
-    /// consumes it, and GetBool reads it. Play(stateName) is remembered for GetCurrentAnimatorStateInfo.
+    /// Parameters exist once set (no controller declares them). Play(stateName) is remembered for
+    /// GetCurrentAnimatorStateInfo.
     /// </summary>
     public sealed class Animator : Behaviour
     {
         [Serializable]
-        struct Parameter { public string name; public bool trigger; public float value; }
+        struct Parameter { public string name; public float value; }
 
         List<Parameter> parameters = new List<Parameter>();
         float animatorSpeed = 1f;
@@ -332,18 +317,17 @@ namespace UnityEngine
         public float speed { get => animatorSpeed; set => animatorSpeed = value; }
 
         float Get(string name) => parameters.FirstOrDefault(p => p.name == name).value;
-        void Set(string name, float value, bool trigger)
+        void Set(string name, float value)
         {
             int i = parameters.FindIndex(p => p.name == name);
-            var p = new Parameter { name = name, trigger = trigger, value = value };
+            var p = new Parameter { name = name, value = value };
             if (i < 0) parameters.Add(p); else parameters[i] = p;
         }
 
-        public void SetBool(string name, bool value) => Set(name, value ? 1f : 0f, false);
+        public void SetBool(string name, bool value) => Set(name, value ? 1f : 0f);
         public bool GetBool(string name) => Get(name) != 0f;
-        public void SetFloat(string name, float value) => Set(name, value, false);
+        public void SetFloat(string name, float value) => Set(name, value);
         public float GetFloat(string name) => Get(name);
-        public void SetTrigger(string name) => Set(name, 1f, true);
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) =>
             current = new AnimatorStateInfo { stateName = stateName, startTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime };
@@ -353,7 +337,7 @@ namespace UnityEngine
 
     // Legacy Animation ---------------------------------------------------------------------------
 
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Loop = 2 }
 
     public sealed class AnimationClip : Object
     {
@@ -379,11 +363,8 @@ namespace UnityEngine
         public string name { get; set; }
         public AnimationClip clip => owner.GetClip(name);
         public float length => clip != null ? clip.length : 0f;
-        public float speed { get; set; } = 1f;
         public WrapMode wrapMode { get => stateWrapMode ?? clip?.wrapMode ?? WrapMode.Default; set => stateWrapMode = value; }
         public float normalizedTime { get => normalized; set => normalized = value; }
-        public float time { get => normalized * length; set => normalized = length > 0f ? value / length : 0f; }
-        public bool enabled { get => playing; set => playing = value; }
     }
 
     /// <summary>
@@ -409,17 +390,9 @@ namespace UnityEngine
             }
         }
 
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            clips.RemoveAll(c => c == null || c.name == newName);
-            AnimationClip named = clip.name == newName ? clip : Instantiate(clip);
-            named.name = newName;
-            clips.Add(named);
-        }
         public AnimationClip GetClip(string name) =>
             clips.FirstOrDefault(c => c != null && c.name == name) ?? (defaultClip != null && defaultClip.name == name ? defaultClip : null);
 
-        public bool isPlaying => Alive(this) && isActiveAndEnabled && States.Values.Any(s => s.playing);
         public bool IsPlaying(string name) => Alive(this) && isActiveAndEnabled && States.TryGetValue(name, out AnimationState s) && s.playing;
 
         public bool Play() => defaultClip != null && Play(defaultClip.name);
@@ -478,7 +451,6 @@ namespace UnityEngine
 
             public float duration { get => system.duration; set => system.duration = value; }
             public float startLifetimeMultiplier { get => system.startLifetime; set => system.startLifetime = value; }
-            public bool loop { get => system.looping; set => system.looping = value; }
             public MinMaxGradient startColor { get => system.startColor; set => system.startColor = value; }
         }
 
@@ -486,7 +458,6 @@ namespace UnityEngine
         {
             Color gradientColor;
             public MinMaxGradient(Color color) { gradientColor = color; }
-            public Color color { get => gradientColor; set => gradientColor = value; }
         }
     }
 
@@ -518,7 +489,6 @@ namespace UnityEngine
         public override bool keepWaiting => !isDone;
         /// <summary>Null on success; the failure's message, or the status ("404 Not Found") for a non-success status.</summary>
         public string error { get; }
-        public byte[] bytes => data;
         public string text
         {
             get

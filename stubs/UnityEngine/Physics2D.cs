@@ -8,7 +8,7 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum CapsuleDirection2D { Vertical, Horizontal }
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public enum RigidbodyType2D { Dynamic, Static = 2 }
     public enum ForceMode2D { Force, Impulse }
 
     public struct ContactFilter2D
@@ -36,7 +36,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public float fraction { get; set; }
         public Collider2D collider { get; set; }
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
         public Transform transform => collider != null ? collider.transform : null;
     }
 
@@ -275,9 +274,7 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         [field: NonSerialized] public Vector2 velocity { get; set; }
-        [field: NonSerialized] public float angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
-        public float gravityScale { get; set; } = 1f;
         public RigidbodyType2D bodyType { get; set; }
 
         /// <summary>Changes velocity only (dynamic bodies, as in Unity); nothing moves.</summary>
@@ -305,8 +302,6 @@ namespace UnityEngine
         }
         public Collider2D collider { get; }
         public Collider2D otherCollider { get; }
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
         public Transform transform => collider != null ? collider.transform : null;
     }
 }

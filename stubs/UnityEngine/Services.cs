@@ -27,11 +27,7 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
     }
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-        public float progress => 1f;
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Time
     {
@@ -40,7 +36,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
@@ -81,8 +76,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
         public static bool GetKeyUp(KeyCode key) => released.Contains(key);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
         /// <summary>Host call: holds or releases a key.</summary>
         public static void SetKey(KeyCode key, bool down)
@@ -100,14 +93,10 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
-
     public static class Application
     {
         public static string persistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "PersistentData");
         public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static int targetFrameRate { get; set; } = -1;
         public static void OpenURL(string url) => Console.WriteLine("[Application] OpenURL " + url);
         public static void Quit() => Console.WriteLine("[Application] Quit");
@@ -131,7 +120,6 @@ namespace UnityEngine
     {
         public static Camera main { get; } = new Camera();
         public Vector3 ScreenToWorldPoint(Vector3 position) => position;
-        public Vector3 WorldToScreenPoint(Vector3 position) => position;
     }
 
     public static class Debug
@@ -154,14 +142,10 @@ namespace UnityEngine
             store ??= File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)) : new Dictionary<string, JsonElement>();
 
         public static bool HasKey(string key) => Store.ContainsKey(key);
-        public static void DeleteKey(string key) => Store.Remove(key);
         public static void SetInt(string key, int value) => Store[key] = JsonSerializer.SerializeToElement(value);
-        public static void SetFloat(string key, float value) => Store[key] = JsonSerializer.SerializeToElement(value);
         public static void SetString(string key, string value) => Store[key] = JsonSerializer.SerializeToElement(value);
         public static int GetInt(string key, int defaultValue = 0) =>
             Store.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Store.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
         public static string GetString(string key, string defaultValue = "") =>
             Store.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
         public static void Save()
@@ -193,12 +177,7 @@ namespace UnityEngine
         {
             if (string.IsNullOrWhiteSpace(json)) return null;
             using var doc = JsonDocument.Parse(json);
-            return Read(doc.RootElement, type, null);
-        }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            using var doc = JsonDocument.Parse(json);
-            Read(doc.RootElement, objectToOverwrite.GetType(), objectToOverwrite);
+            return Read(doc.RootElement, type);
         }
 
         static IEnumerable<FieldInfo> Fields(Type type)
@@ -243,7 +222,7 @@ namespace UnityEngine
             w.WriteEndObject();
         }
 
-        static object Read(JsonElement e, Type type, object into)
+        static object Read(JsonElement e, Type type)
         {
             if (e.ValueKind == JsonValueKind.Null) return null;
             if (type == typeof(string)) return e.ValueKind == JsonValueKind.String ? e.GetString() : e.ToString();
@@ -254,7 +233,7 @@ namespace UnityEngine
             Type element = ElementType(type);
             if (element != null)
             {
-                var items = e.EnumerateArray().Select(x => Read(x, element, null)).ToArray();
+                var items = e.EnumerateArray().Select(x => Read(x, element)).ToArray();
                 if (type.IsArray)
                 {
                     var array = Array.CreateInstance(element, items.Length);
@@ -265,9 +244,9 @@ namespace UnityEngine
                 foreach (object item in items) list.Add(item);
                 return list;
             }
-            object target = into ?? RuntimeHelpers.GetUninitializedObject(type);
+            object target = RuntimeHelpers.GetUninitializedObject(type);
             foreach (FieldInfo f in Fields(type))
-                if (e.TryGetProperty(f.Name, out JsonElement v)) f.SetValue(target, Read(v, f.FieldType, null));
+                if (e.TryGetProperty(f.Name, out JsonElement v)) f.SetValue(target, Read(v, f.FieldType));
             return target;
         }
     }
@@ -289,7 +268,6 @@ namespace UnityEngine
             assets[path] = asset;
         }
 
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -329,13 +307,12 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool IsValid() => name != null;
     }
 
     /// <summary>
@@ -350,7 +327,6 @@ namespace UnityEngine.SceneManagement
         static string pending;
 
         public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCountInBuildSettings => buildScenes.Count;
         public static Scene GetActiveScene() => active;
 
         /// <summary>Host call: makes the named scene active at once, as the player does at launch.</summary>
@@ -368,7 +344,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => pending = sceneName;
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => pending = buildScenes[sceneBuildIndex];
 
         internal static void LoadPending()

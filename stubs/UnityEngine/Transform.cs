@@ -41,15 +41,12 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = localPosition + localRotation * Vector3.Scale(localScale, point);
             return parentTransform == null ? p : parentTransform.TransformPoint(p);
         }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 p = parentTransform == null ? point : parentTransform.InverseTransformPoint(point);
@@ -58,22 +55,18 @@ namespace UnityEngine
         public Vector3 TransformVector(Vector3 vector) => TransformPoint(vector) - TransformPoint(Vector3.zero);
         public Vector3 InverseTransformVector(Vector3 vector) => InverseTransformPoint(vector) - InverseTransformPoint(Vector3.zero);
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
         static Vector3 Divide(Vector3 v, Vector3 s) =>
             new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo) =>
             position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
         public Transform root => parentTransform == null ? this : parentTransform.root;
         public int childCount => childList.Count;
         public Transform GetChild(int index) => childList[index];
         public IEnumerator GetEnumerator() => childList.ToList().GetEnumerator();
-        public bool IsChildOf(Transform parent) => this == parent || (parentTransform != null && parentTransform.IsChildOf(parent));
         public int GetSiblingIndex() => parentTransform == null ? EngineLoop.RootIndex(this) : parentTransform.childList.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
@@ -83,8 +76,6 @@ namespace UnityEngine
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void DetachChildren() { foreach (Transform child in childList.ToArray()) child.SetParent(null); }
 
         public Transform Find(string n)
         {
@@ -147,7 +138,6 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
 
         Vector2 anchorMin0 = new Vector2(0.5f, 0.5f), anchorMax0 = new Vector2(0.5f, 0.5f);
         Vector2 pivot0 = new Vector2(0.5f, 0.5f), sizeDelta0 = new Vector2(100, 100), anchored0;
@@ -169,21 +159,10 @@ namespace UnityEngine
             set { anchored0 = (Vector2)value - AnchorReference; position0 = new Vector3(0, 0, value.z); MarkChanged(); }
         }
         public Vector2 anchoredPosition { get => anchored0; set { anchored0 = value; MarkChanged(); } }
-        public Vector3 anchoredPosition3D { get => new Vector3(anchored0.x, anchored0.y, position0.z); set { anchored0 = value; position0.z = value.z; MarkChanged(); } }
         public Vector2 anchorMin { get => anchorMin0; set => ChangeLayout(() => anchorMin0 = value); }
         public Vector2 anchorMax { get => anchorMax0; set => ChangeLayout(() => anchorMax0 = value); }
         public Vector2 pivot { get => pivot0; set => ChangeLayout(() => pivot0 = value); }
         public Vector2 sizeDelta { get => sizeDelta0; set => ChangeLayout(() => sizeDelta0 = value); }
-        public Vector2 offsetMin
-        {
-            get => anchored0 - Vector2.Scale(sizeDelta0, pivot0);
-            set { Vector2 d = value - offsetMin; ChangeLayout(() => { sizeDelta0 -= d; anchored0 += Vector2.Scale(d, Vector2.one - pivot0); }); }
-        }
-        public Vector2 offsetMax
-        {
-            get => anchored0 + Vector2.Scale(sizeDelta0, Vector2.one - pivot0);
-            set { Vector2 d = value - offsetMax; ChangeLayout(() => { sizeDelta0 += d; anchored0 += Vector2.Scale(d, pivot0); }); }
-        }
 
         public Rect rect
         {

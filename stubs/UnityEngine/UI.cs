@@ -1,5 +1,5 @@
 // Stands in for Unity's uGUI: Canvas and the UnityEngine.UI components. They hold what is set on
-// them; nothing is laid out, drawn or raycast. Button and Toggle answer the host's OnPointerClick.
+// them; nothing is laid out, drawn or raycast.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -30,7 +30,6 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        public Texture texture { get; set; }
         public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
     }
 
@@ -46,21 +45,15 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
     }
 
-    /// <summary>OnPointerClick invokes onClick when the button is active, enabled and interactable.</summary>
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled && interactable) onClick.Invoke();
-        }
     }
 
-    /// <summary>Setting isOn to a different value raises onValueChanged; OnPointerClick flips it when interactable.</summary>
-    public class Toggle : Selectable, IPointerClickHandler
+    /// <summary>Setting isOn to a different value raises onValueChanged.</summary>
+    public class Toggle : Selectable
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
@@ -76,11 +69,6 @@ namespace UnityEngine.UI
                 m_IsOn = value;
                 onValueChanged?.Invoke(value);
             }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled && interactable) isOn = !isOn;
         }
     }
 
