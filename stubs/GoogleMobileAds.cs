@@ -38,7 +38,6 @@ namespace GoogleMobileAds.Api
         public string AdUnitId { get; }
         public AdSize Size { get; }
         public AdPosition Position { get; }
-        public bool IsLoaded { get; private set; }
         /// <summary>Whether the banner is on screen: once loaded, until Hide (and again after Show).</summary>
         public bool IsShown { get; private set; }
 
@@ -54,7 +53,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            IsLoaded = IsShown = true;
+            IsShown = true;
             Debug.Log("[AdMob] Banner " + AdUnitId + " loaded (" + Size + ", " + Position + ")");
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }

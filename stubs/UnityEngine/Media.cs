@@ -471,7 +471,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             try
             {
                 client ??= new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
@@ -484,7 +483,6 @@ namespace UnityEngine
             catch (Exception e) { error = e.Message; }
         }
 
-        public string url { get; }
         public bool isDone => true;
         public override bool keepWaiting => !isDone;
         /// <summary>Null on success; the failure's message, or the status ("404 Not Found") for a non-success status.</summary>

@@ -21,8 +21,6 @@ namespace UnityEngine
     {
         public Vector2 pointA { get; set; }
         public Vector2 pointB { get; set; }
-        /// <summary>Unit vector from A towards B's side: pointA + normal * distance == pointB.</summary>
-        public Vector2 normal { get; set; }
         public float distance { get; set; }
         public bool isOverlapped => distance < 0f;
         public bool isValid { get; set; }
@@ -31,10 +29,8 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Vector2 centroid { get; set; }
-        public Vector2 point { get; set; }
         public Vector2 normal { get; set; }
         public float distance { get; set; }
-        public float fraction { get; set; }
         public Collider2D collider { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
     }
@@ -135,19 +131,18 @@ namespace UnityEngine
             if (!Queryable || collider == null || !collider.Queryable) return new ColliderDistance2D { isValid = false };
             Bounds a = bounds, b = collider.bounds;
             Vector2 pen = Penetration(a, b);
-            Vector2 pa, pb, normal;
+            Vector2 pa, pb;
             float distance;
             if (pen.x > Skin && pen.y > Skin)
             {
                 // The axis of least penetration; pointB - pointA is the smallest move of A out of B.
                 int axis = pen.x <= pen.y ? 0 : 1, other = 1 - axis;
                 float across = (Math.Max(a.min[other], b.min[other]) + Math.Min(a.max[other], b.max[other])) / 2f;
-                pa = pb = normal = Vector2.zero;
+                pa = pb = Vector2.zero;
                 pa[other] = pb[other] = across;
                 bool towardsMax = a.max[axis] - b.min[axis] <= b.max[axis] - a.min[axis];
                 pa[axis] = towardsMax ? a.max[axis] : a.min[axis];
                 pb[axis] = towardsMax ? b.min[axis] : b.max[axis];
-                normal[axis] = towardsMax ? 1f : -1f;
                 distance = -Math.Abs(pa[axis] - pb[axis]);
             }
             else
@@ -160,9 +155,8 @@ namespace UnityEngine
                     else pa[i] = pb[i] = (Math.Max(a.min[i], b.min[i]) + Math.Min(a.max[i], b.max[i])) / 2f;
                 }
                 distance = (pb - pa).magnitude;
-                normal = distance > 0f ? (pb - pa) / distance : ((Vector2)(b.center - a.center)).normalized;
             }
-            return new ColliderDistance2D { isValid = true, pointA = pa, pointB = pb, normal = normal, distance = distance };
+            return new ColliderDistance2D { isValid = true, pointA = pa, pointB = pb, distance = distance };
         }
 
         /// <summary>
@@ -202,16 +196,7 @@ namespace UnityEngine
                 float at = Math.Max(enter, 0f);
                 Vector2 normal = -dir;
                 if (enter >= 0f && enterAxis >= 0) { normal = Vector2.zero; normal[enterAxis] = -Math.Sign(dir[enterAxis]); }
-                Vector2 moved = centre + dir * at;
-                Vector2 point = Vector2.zero;
-                for (int i = 0; i < 2; i++)
-                    point[i] = (Math.Max(moved[i] - half[i], ob.min[i]) + Math.Min(moved[i] + half[i], ob.max[i])) / 2f;
-                if (enter >= 0f && enterAxis >= 0) point[enterAxis] = dir[enterAxis] > 0 ? ob.min[enterAxis] : ob.max[enterAxis];
-                hits.Add(new RaycastHit2D
-                {
-                    collider = other, centroid = moved, point = point, normal = normal, distance = at,
-                    fraction = float.IsInfinity(distance) || distance <= 0f ? 0f : at / distance
-                });
+                hits.Add(new RaycastHit2D { collider = other, centroid = centre + dir * at, normal = normal, distance = at });
             }
             int count = 0;
             foreach (RaycastHit2D hit in hits.OrderBy(h => h.distance))
@@ -292,16 +277,11 @@ namespace UnityEngine
         public float speed { get; set; }
     }
 
-    /// <summary>Built by the host to deliver a contact: collider is the incoming one, otherCollider the receiver's.</summary>
+    /// <summary>Built by the host to deliver a contact: collider is the incoming one.</summary>
     public class Collision2D
     {
-        public Collision2D(Collider2D collider, Collider2D otherCollider = null)
-        {
-            this.collider = collider;
-            this.otherCollider = otherCollider;
-        }
+        public Collision2D(Collider2D collider) { this.collider = collider; }
         public Collider2D collider { get; }
-        public Collider2D otherCollider { get; }
         public Transform transform => collider != null ? collider.transform : null;
     }
 }
