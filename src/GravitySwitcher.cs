@@ -29,8 +29,8 @@ public class GravitySwitcher : MonoBehaviour {
         rightButton = transform.Find("Right").GetComponent<Button>();
         leftButton = transform.Find("Left").GetComponent<Button>();
 
-        // The starting direction is down. Its button stays interactable and the other three are
-        // disabled until the player chooses.
+        // The starting direction is down. Its button is disabled and the other three wait for the
+        // player's choice.
         activeButton(downButton);
         Physics2D.gravity = standardGravity;
         updateUI();
@@ -87,15 +87,15 @@ public class GravitySwitcher : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the current direction's button is interactable. Pressing a different direction is done
-    /// through its own button.
+    /// The current direction's button is disabled; every other direction takes a click through its
+    /// own button.
     /// </summary>
     void activeButton(Button button)
     {
-        upButton.interactable = false;
-        downButton.interactable = false;
-        rightButton.interactable = false;
-        leftButton.interactable = false;
-        button.interactable = true;
+        upButton.interactable = true;
+        downButton.interactable = true;
+        rightButton.interactable = true;
+        leftButton.interactable = true;
+        button.interactable = false;
     }
 }

@@ -14,6 +14,7 @@ public class HunterDestroyerAnimation : MonoBehaviour
     {
         ParticleSystem particleSystem = GameObject.Instantiate<ParticleSystem>(this.particleSystem, this.transform, false);
         particleSystem.transform.position = (Vector3)position;
+        particleSystem.gameObject.SetActive(true);
 
         particleSystem.Play();
         // Example: a 1 s duration plus 0.5 s lifetime removes the clone after 1.5 s, letting the

@@ -333,7 +333,7 @@ public class LevelTests : GameTest
         canvas = MakeCanvas();
         GameObject hazard = Make("Hazard", canvas.transform), effect = Make("Effect", hazard.transform);
         Collider2D saw = Box("Saw", hazard.transform, "Untagged", 0, 0, 10);
-        Make("Particle", effect.transform, typeof(ParticleSystem));
+        Make("Particle", effect.transform, typeof(ParticleSystem)).SetActive(false);
         effect.AddComponent<HunterDestroyerAnimation>();
         hazard.AddComponent<HunterDestroyerController>().colliders = new[] { saw.transform };
         GameObject h = Hunter(0);
@@ -347,7 +347,7 @@ public class LevelTests : GameTest
         saw.SendMessage("OnTriggerEnter2D", arm);
         saw.SendMessage("OnCollisionEnter2D", new Collision2D(h.GetComponent<Collider2D>()));
         Assert.False(h.activeSelf);
-        ParticleSystem played = Assert.Single(effect.GetComponentsInChildren<ParticleSystem>(), p => p.isPlaying);
+        ParticleSystem played = Assert.Single(effect.GetComponentsInChildren<ParticleSystem>(true), p => p.isPlaying);
         Assert.Equal(new Vector3(30, 40), played.transform.position);
     }
 
@@ -545,21 +545,28 @@ public class LevelTests : GameTest
         return sw;
     }
 
-    [Theory]
-    [InlineData("Up", 0f, 20f)]
-    [InlineData("Down", 0f, -20f)]
-    [InlineData("Left", -20f, 0f)]
-    [InlineData("Right", 20f, 0f)]
-    public void GravitySwitcherTurnsGravityAtTheBaseSize(string direction, float x, float y)
+    /// <summary>Presses a direction as a player can: only an active, interactable button.</summary>
+    static void Press(GravitySwitcher sw, string direction)
+    {
+        Button b = sw.transform.Find(direction).GetComponent<Button>();
+        Assert.True(b != null && b.isActiveAndEnabled && b.interactable, direction + " takes no click");
+        b.onClick.Invoke();
+    }
+
+    [Fact]
+    public void GravitySwitcherTurnsGravityAtTheBaseSizeToEachDirectionPressed()
     {
         Physics2D.gravity = new Vector2(20, 0);
         GravitySwitcher sw = Switcher();
         Assert.Equal(new Vector2(0, -20), Physics2D.gravity);
-        Time.timeScale = 0;
-        sw.transform.Find(direction).GetComponent<Button>().onClick.Invoke();
-        Assert.Equal(new Vector2(x, y), Physics2D.gravity);
-        Assert.Equal(1, Time.timeScale);
-        Assert.Equal(direction, sw.GetComponentsInChildren<Button>().Single(b => b.interactable).name);
+        foreach ((string direction, float x, float y) in new[] { ("Up", 0f, 20f), ("Left", -20f, 0f), ("Right", 20f, 0f), ("Down", 0f, -20f) })
+        {
+            Time.timeScale = 0;
+            Press(sw, direction);
+            Assert.Equal(new Vector2(x, y), Physics2D.gravity);
+            Assert.Equal(1, Time.timeScale);
+            Assert.Equal(direction, sw.GetComponentsInChildren<Button>().Single(b => !b.interactable).name);
+        }
     }
 
     [Fact]

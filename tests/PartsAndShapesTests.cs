@@ -37,6 +37,21 @@ public class PartsAndShapesTests : GameTest
         Near(new Vector2(ux, uy), moc.transform.up);
     }
 
+    [Theory]
+    [InlineData(4, "150,0 0,-50 -150,0 0,50")]
+    [InlineData(1, "150,0")]
+    public void HookChainSpreadsItsHooksEvenlyRoundTheLoop(int numberOfMoc, string positions)
+    {
+        var loop = Rect("Loop", 300, 100);
+        loop.gameObject.AddComponent<MocChuyenController>().numberOfMoc = numberOfMoc;
+        var moc = Make<MocController>("Moc", loop);
+        moc.parent = loop;
+        moc.speed = 0.25f;
+        EngineLoop.Step(0);
+        EngineLoop.Run(1, 1f);
+        Assert.Equal(positions, Pts(loop.GetComponentsInChildren<MocController>().Select(m => (Vector2)m.transform.position).ToArray()));
+    }
+
     [Fact]
     public void PropellerHoldsItsPlaceAndSpinsAtItsSpeed()
     {
