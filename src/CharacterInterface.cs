@@ -192,6 +192,11 @@ public class CharacterInterface : MonoBehaviour
     }
     protected void _OnTriggerStay2D(Collider2D other)
     {
+        if (collisionStatus == CharacterStatus.Failed)
+        {
+            return;
+        }
+
         if (UniversalFunc.isExist(other.transform.tag, goalTags))
         {
             if (isInside(other.transform))
@@ -260,6 +265,7 @@ public class CharacterInterface : MonoBehaviour
     /// </summary>
     private bool isInside(Line2 minBound, Line2 maxBound)
     {
+        maxBound = new Line2(maxBound.p1, maxBound.p2);
         maxBound.p1.x -= broaden;
         maxBound.p1.y -= broaden;
         maxBound.p2.x += broaden;

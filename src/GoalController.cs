@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -14,6 +15,7 @@ public class GoalController : MonoBehaviour
     private int huntedCount;
     private bool inTrigger;
     private bool isGoaled;
+    private HashSet<Collider2D> satisfiedHunters = new HashSet<Collider2D>();
 
     // Use this for initialization
     void Start()
@@ -52,11 +54,13 @@ public class GoalController : MonoBehaviour
         _OnTriggerStay2D(other);
     }
     /// <summary>
-    /// Exit reuses the stay logic. inTrigger reflects only the last hunter evaluated.
+    /// A hunter that leaves no longer counts. inTrigger holds while any satisfied hunter is inside.
     /// </summary>
     protected new void OnTriggerExit2D(Collider2D other)
     {
-        _OnTriggerStay2D(other);
+        satisfiedHunters.Remove(other);
+        inTrigger = satisfiedHunters.Count > 0;
+        updateAnimation();
     }
 
     void _OnTriggerStay2D(Collider2D other)
@@ -76,7 +80,8 @@ public class GoalController : MonoBehaviour
                 isHit = (hunter.collisionStatus == CharacterInterface.CharacterStatus.Satisfy);
             }
         }
-        inTrigger = isHit;
+        if (isHit) satisfiedHunters.Add(other); else satisfiedHunters.Remove(other);
+        inTrigger = satisfiedHunters.Count > 0;
         updateAnimation();
     }
     private void updateAnimation()

@@ -92,10 +92,11 @@ public class GravitySwitcher : MonoBehaviour {
     /// </summary>
     void activeButton(Button button)
     {
-        upButton.interactable = true;
-        downButton.interactable = true;
-        rightButton.interactable = true;
-        leftButton.interactable = true;
+        // Buttons of unused directions were destroyed by useButton and are skipped.
+        if (upButton) upButton.interactable = true;
+        if (downButton) downButton.interactable = true;
+        if (rightButton) rightButton.interactable = true;
+        if (leftButton) leftButton.interactable = true;
         button.interactable = false;
     }
 }

@@ -14,19 +14,20 @@ public class HunterDestroyerController : MonoBehaviour
 
         foreach (Transform tf in this.colliders)
         {
-            // If a callback component is already present, it is left alone and no listener is
-            // added to it from here.
-            if (tf.GetComponent<CollisionEnterExitCallback2D>() == null)
+            // A callback component already present is reused; the listener is added either way.
+            CollisionEnterExitCallback2D collisionCallback2D = tf.GetComponent<CollisionEnterExitCallback2D>();
+            if (collisionCallback2D == null)
             {
-                CollisionEnterExitCallback2D callback2D = tf.gameObject.AddComponent<CollisionEnterExitCallback2D>();
-                callback2D.onCollisionEnter.AddListener(this.collisionEnter2D);
+                collisionCallback2D = tf.gameObject.AddComponent<CollisionEnterExitCallback2D>();
             }
+            collisionCallback2D.onCollisionEnter.AddListener(this.collisionEnter2D);
 
-            if (tf.GetComponent<Trigger2DEnterExitCallback>() == null)
+            Trigger2DEnterExitCallback callback2D = tf.GetComponent<Trigger2DEnterExitCallback>();
+            if (callback2D == null)
             {
-                Trigger2DEnterExitCallback callback2D = tf.gameObject.AddComponent<Trigger2DEnterExitCallback>();
-                callback2D.onTriggerEnter2D.AddListener(this.triggerEnter2D);
+                callback2D = tf.gameObject.AddComponent<Trigger2DEnterExitCallback>();
             }
+            callback2D.onTriggerEnter2D.AddListener(this.triggerEnter2D);
 
             // Every collider becomes a trigger, so hits come in through triggerEnter2D.
             foreach(Collider2D collider2D in tf.GetComponents<Collider2D>())

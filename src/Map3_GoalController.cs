@@ -13,6 +13,7 @@ public class Map3_GoalController : MonoBehaviour
     int huntedCount;
     bool inTrigger;
     bool isGoaled = false;
+    System.Collections.Generic.HashSet<Collider2D> satisfiedHunters = new System.Collections.Generic.HashSet<Collider2D>();
 
     void Start()
     {
@@ -44,12 +45,14 @@ public class Map3_GoalController : MonoBehaviour
         this._OnTriggerStay2D(other);
     }
     /// <summary>
-    /// Exit runs the same check as stay, so inTrigger follows whichever hunter object was reported
-    /// last.
+    /// A hunter object that leaves no longer counts, so inTrigger holds while any Satisfy one is
+    /// still inside.
     /// </summary>
     protected void OnTriggerExit2D(Collider2D other)
     {
-        this._OnTriggerStay2D(other);
+        this.satisfiedHunters.Remove(other);
+        this.inTrigger = this.satisfiedHunters.Count > 0;
+        this.updateAnimation();
     }
 
     private void _OnTriggerStay2D(Collider2D other)
@@ -63,9 +66,8 @@ public class Map3_GoalController : MonoBehaviour
         {
             _boolTemp = (character.collisionStatus == CharacterInterface.CharacterStatus.Satisfy);
         }
-        // Any hunter-tagged object that is not Satisfy clears inTrigger, even if another one
-        // inside is.
-        this.inTrigger = _boolTemp;
+        if (_boolTemp) this.satisfiedHunters.Add(other); else this.satisfiedHunters.Remove(other);
+        this.inTrigger = this.satisfiedHunters.Count > 0;
         this.updateAnimation();
     }
 

@@ -6,8 +6,8 @@ public class PropellerController : MonoBehaviour {
 	RectTransform rectTransform;
 	Vector2 position;
 	/// <summary>
-	/// The start anchored position is stored and forced back every frame, so an animation cannot
-	/// move the propeller.
+	/// The start anchored position is stored and forced back every frame after the Animator has
+	/// written, so an animation cannot move the propeller.
 	/// </summary>
 	void Start () {
 		rectTransform = GetComponent<RectTransform> ();
@@ -16,8 +16,8 @@ public class PropellerController : MonoBehaviour {
 		position = rectTransform.anchoredPosition;
 	}
 	
-	// Update is called once per frame
-	void Update () {
+	// LateUpdate runs after the Animator has written this frame
+	void LateUpdate () {
 		rectTransform.anchoredPosition = position;
 	}
 }

@@ -163,6 +163,7 @@ public static class SceneSwitch {
 
 
     public static void reloadCurrentScene() {
+        recoverGravity();
         addLoadingText();
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex, LoadSceneMode.Single);
     }

@@ -267,6 +267,7 @@ public class LevelTests : GameTest
     [InlineData(true, 0f, 0f, "OnTriggerStay2D:Goal OnTriggerExit2D:Goal", St.Satisfy)]
     [InlineData(true, 0f, 0f, "OnTriggerStay2D:Spike", St.Failed)]
     [InlineData(true, 0f, 45f, "OnTriggerStay2D:Spike", St.Normal)]
+    [InlineData(true, 0f, 0f, "OnTriggerStay2D:Spike OnTriggerStay2D:Goal OnTriggerExit2D:Goal", St.Failed)]
     public void CharacterStatusFollowsTagsItTouchesOrSitsInside(bool inside, float broaden, float x, string contacts, St status)
     {
         canvas = MakeCanvas();
@@ -303,14 +304,16 @@ public class LevelTests : GameTest
         Assert.Equal(idle, result);
     }
 
-    [Fact]
-    public void GoalAnimatesWhileHunterTouchesOrSatisfiedHunterIsInside()
+    [Theory]
+    [InlineData(typeof(GoalController))]
+    [InlineData(typeof(Map3_GoalController))]
+    public void GoalAnimatesWhileHunterTouchesOrSatisfiedHunterIsInside(Type type)
     {
         canvas = MakeCanvas();
         Collider2D goal = Box("Goal", canvas.transform, "Goal", 0, 0, 10, typeof(Animator)), rock = Box("Rock", canvas.transform, "Rock", 0, 0, 1);
-        var gc = goal.gameObject.AddComponent<GoalController>();
-        gc.animCondition = "Goaled";
-        gc.hunterTags = new[] { "Hunter" };
+        Component gc = goal.gameObject.AddComponent(type);
+        type.GetField("animCondition").SetValue(gc, "Goaled");
+        type.GetField("hunterTags").SetValue(gc, new[] { "Hunter" });
         GameObject h = Hunter(0);
         h.AddComponent<CharacterInterface>().goalTags = new[] { "Goal" };
         Frames();
@@ -325,6 +328,12 @@ public class LevelTests : GameTest
         h.SendMessage("OnCollisionEnter2D", new Collision2D(goal));
         goal.SendMessage("OnTriggerStay2D", h.GetComponent<Collider2D>());
         Assert.True(on());
+        GameObject other = Hunter(0);
+        other.AddComponent<CharacterInterface>();
+        goal.SendMessage("OnTriggerStay2D", other.GetComponent<Collider2D>());
+        Assert.True(on());
+        goal.SendMessage("OnTriggerExit2D", h.GetComponent<Collider2D>());
+        Assert.False(on());
     }
 
     [Fact]
@@ -576,6 +585,9 @@ public class LevelTests : GameTest
         Frames();
         Assert.Equal(new[] { "Down", "Right" }, sw.GetComponentsInChildren<Button>().Select(b => b.name));
         Assert.Equal(new[] { 0.15f, 1, 0.15f, 1 }, sw.GetComponentsInChildren<Image>().Select(i => i.color.a));
+        Press(sw, "Right");
+        Assert.Equal(new Vector2(9.81f, 0), Physics2D.gravity);
+        Assert.Equal("Right", sw.GetComponentsInChildren<Button>().Single(b => !b.interactable).name);
     }
 
     [Theory]

@@ -106,7 +106,9 @@ public class MenuAndNavigationTests : GameTest
         Assert.Equal(("Map1_Scene", -1), (ActiveScene, GameGlobalEnviroment.levelID));
 
         StartScene();
+        Physics2D.gravity = new Vector2(3, 0);
         SceneSwitch.reloadCurrentScene();
+        Assert.Equal(new Vector2(0, -9.81f), Physics2D.gravity);
         Frames();
         Assert.Equal("Map1_Scene", ActiveScene);
 

@@ -52,6 +52,12 @@ public class PartsAndShapesTests : GameTest
         Assert.Equal(positions, Pts(loop.GetComponentsInChildren<MocController>().Select(m => (Vector2)m.transform.position).ToArray()));
     }
 
+    /// <summary>Writes the place during the frame, as an animation clip would.</summary>
+    class AnimatedPlace : MonoBehaviour
+    {
+        void Update() => ((RectTransform)transform).anchoredPosition = new Vector2(50, 50);
+    }
+
     [Fact]
     public void PropellerHoldsItsPlaceAndSpinsAtItsSpeed()
     {
@@ -60,6 +66,9 @@ public class PartsAndShapesTests : GameTest
         R(p.gameObject).anchoredPosition = new Vector2(5, 6);
         Frames();
         R(p.gameObject).anchoredPosition = new Vector2(50, 50);
+        Frames();
+        Assert.Equal(new Vector2(5, 6), R(p.gameObject).anchoredPosition);
+        p.gameObject.AddComponent<AnimatedPlace>();
         Frames();
         Assert.Equal(new Vector2(5, 6), R(p.gameObject).anchoredPosition);
         Assert.Equal(3, p.GetComponent<Animator>().GetFloat("speed"));

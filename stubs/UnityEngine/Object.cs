@@ -11,6 +11,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     public enum SendMessageOptions { RequireReceiver }
     public enum Space { Self = 1 }
+    public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
 
     public class Object
     {

@@ -42,7 +42,17 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        public bool interactable { get; set; } = true;
+        bool m_Interactable = true;
+        /// <summary>Setting it on a destroyed component throws, as in Unity.</summary>
+        public bool interactable
+        {
+            get => m_Interactable;
+            set
+            {
+                if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed.");
+                m_Interactable = value;
+            }
+        }
     }
 
     public class Button : Selectable
