@@ -45,7 +45,7 @@ public class ActualizationChildPrefabs : MonoBehaviour
         foreach (var t in newPrefab.GetComponents<UpdatePrefab>())
             Destroy(t);
         newPrefab.name = "[U] " + prefab.name + "_" + name;
-        newPrefab.localScale = new Vector2(1, 1);
+        newPrefab.localScale = new Vector3(1, 1, 1);
         // Takes the placeholder's sibling index, which is its index among its own siblings, not
         // among the new object's.
         newPrefab.SetSiblingIndex(originTrans.GetSiblingIndex());

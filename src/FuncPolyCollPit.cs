@@ -248,7 +248,10 @@ public static class FuncPolyCollPit
         for (int u = 0; u < upperPolyLine.lines.Length; u++)
         {
             Vector2 intersecPoint = Line2.intersec(upperPolyLine.lines[u],false,true,false, inverseLineToCheck,false,false,true);
-            float upperLinePercentage = (intersecPoint.x - inverseLineToCheck.startPoint.x) / (inverseLineToCheck.endPoint.x - inverseLineToCheck.startPoint.x);
+            // A vertical cast line has no x span, so its fraction is measured on y instead.
+            float upperLinePercentage = inverseLineToCheck.endPoint.x - inverseLineToCheck.startPoint.x == 0 ?
+                (intersecPoint.y - inverseLineToCheck.startPoint.y) / (inverseLineToCheck.endPoint.y - inverseLineToCheck.startPoint.y) :
+                (intersecPoint.x - inverseLineToCheck.startPoint.x) / (inverseLineToCheck.endPoint.x - inverseLineToCheck.startPoint.x);
 
             if (!float.IsNaN(intersecPoint.x))
             {
@@ -551,6 +554,7 @@ public static class FuncPolyCollPit
             if (errorLoopProtector >= errorMaxLoop)
             {
                 Debug.Log(" subList<T> error in While loop");
+                break;
             }
 
             float relativeCurrent = toPositive(current, list.Length);
@@ -601,6 +605,7 @@ public static class FuncPolyCollPit
             if (errorLoopProtector >= errorMaxLoop)
             {
                 Debug.Log(" subListNegative<T> error in While loop");
+                break;
             }
 
             float relativeCurrent = toPositive(current, list.Length);

@@ -225,6 +225,14 @@ public class PartsAndShapesTests : GameTest
     }
 
     [Fact]
+    public void HoleIsBridgedToTheNearestEdgeAlongAVerticalSide()
+    {
+        Vector2[] slotted = { new Vector2(0, 0), new Vector2(0, 1), new Vector2(8, 1), new Vector2(8, 2), new Vector2(0, 2), new Vector2(0, 10), new Vector2(10, 10), new Vector2(10, 0) };
+        Vector2[] piece = Assert.Single(FuncPolyCollPit.PolygonLineCollidePolygonLine(slotted, Sq(2, 3, 5, 6)));
+        Assert.Equal("2,2 8,2 8,1 0,1 0,0 10,0 10,10 0,10 0,2 2,2 2,3 2,6 5,6 5,3 2,3", Pts(piece));
+    }
+
+    [Fact]
     public void PolygonIsDrawnAsATriangulatedMesh()
     {
         var pts = new[] { new Vector2(0, 0), new Vector2(0, 10), new Vector2(5, 10), new Vector2(5, 5), new Vector2(10, 5), new Vector2(10, 0) };
@@ -261,6 +269,10 @@ public class PartsAndShapesTests : GameTest
         Assert.Null(piece.GetComponent<UpdatePrefab>());
         piece.GetWorldCorners(got);
         Assert.Equal(want, got);
+        var root = Make("Root", null, typeof(UpdatePrefab));
+        root.GetComponent<UpdatePrefab>().prefabName = "Piece";
+        Frames(2);
+        Assert.True(root == null && GameObject.Find("[U] Piece_[Root]") != null);
     }
 
     [Fact]
