@@ -4,7 +4,8 @@ using UnityEngine.Events;
 public class ContentPositionChangeCallBack : MonoBehaviour
 {
     /// <summary>
-    /// Fires onChange when localPosition differs from its value at Start, up to callTimes times.
+    /// Fires onChange when localPosition differs from its value at Start or at the last call, up to
+    /// callTimes times.
     /// </summary>
     Vector3 lastPosition;
     public UnityEvent onChange = new UnityEvent();
@@ -22,10 +23,10 @@ public class ContentPositionChangeCallBack : MonoBehaviour
             Destroy(this);
         }
         
-        // lastPosition is never refreshed. After the first move, every frame away from the start
-        // position counts against callTimes.
+        // lastPosition is refreshed on each call, so each distinct move counts once against callTimes.
         if (lastPosition != transform.localPosition)
         {
+            lastPosition = transform.localPosition;
             if (onChange != null)
             {
                 onChange.Invoke();

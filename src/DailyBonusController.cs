@@ -142,7 +142,7 @@ public class DailyBonusController : MonoBehaviour
         // continues after the panel is gone.
         parent.SetParent(UniGOFunc.getParent(transform, typeof(Canvas)));
         collectedCoinAnimation(parent, moveFrom, moveTo, 1.2f, 0.4f, 0.7f);
-        Destroy(parent, 5);
+        Destroy(parent.gameObject, 5);
         Destroy(gameObject);
     }
 }

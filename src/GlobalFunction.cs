@@ -32,8 +32,10 @@ public static class GlobalFunction
 
     public static float GetBannerAdsPixelHeight()
     {
-        // Converts pixel height to 160-dpi units, e.g. 1920 px at 480 dpi gives 640.
-        float realHeight = Screen.height / Screen.dpi * 160;
+        // Converts pixel height to 160-dpi units, e.g. 1920 px at 480 dpi gives 640. An unknown dpi,
+        // reported as 0, counts as 160.
+        float dpi = Screen.dpi != 0 ? Screen.dpi : 160;
+        float realHeight = Screen.height / dpi * 160;
         float ratio;
         // The 400 and 720 thresholds pick a 32, 50 or 90 unit banner.
         if (realHeight <= 400)
@@ -49,7 +51,7 @@ public static class GlobalFunction
             ratio = 90;
         }
         // Scales back to pixels: 640 units at 480 dpi gives 50 * 3 = 150 px.
-        return ratio * (Screen.dpi / 160);
+        return ratio * (dpi / 160);
     }
     public static void showIntersitialAds()
     {

@@ -243,7 +243,7 @@ public class GameSceneList : MonoBehaviour
             Array.Resize<LevelInformation>(ref specialLevel, specialLevel.Length + levelIDs.Length);
             for (int i = 0; i < levelIDs.Length; i++)
             {
-                specialLevel[count + i] = new LevelInformation(levelPrefabName,levelScene, levelIDs[i] + (naturalize ? -1 : 0));
+                specialLevel[count + i] = new LevelInformation(levelScene, levelPrefabName, levelIDs[i] + (naturalize ? -1 : 0));
             }
 
             return this;
@@ -482,7 +482,9 @@ public class GameMap_LevelPanelController : MonoBehaviour
         unityEvent.AddListener(() => applyPreopenLevel());
 
         AskPanelController askPanelController = UniGOFunc.getParent(transform, typeof(Canvas)).Find("Content/AskPanel").GetComponent<AskPanelController>();
-        askPanelController.transform.Find("Board/Close").GetComponent<Button>().onClick.AddListener(() => cancelPreopenLevel());
+        Button closeButton = askPanelController.transform.Find("Board/Close").GetComponent<Button>();
+        closeButton.onClick.RemoveListener(cancelPreopenLevel);
+        closeButton.onClick.AddListener(cancelPreopenLevel);
 
         askPanelController.showPanel(new AskPanelController.ButtonProperties[]
         {
@@ -543,6 +545,7 @@ public class GameMap_LevelPanelController : MonoBehaviour
         RectTransform newLayout = RectTransform.Instantiate(layout, parent, false);
         newLayout.SetSiblingIndex(layout.parent.childCount - layoutLoc - 2);
         newLayout.name = "LevelLayout0";
+        newLayout.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, layoutWidth);
         RectTransform[] levelGameObjects = new RectTransform[length];
 
         for (int i = 0; i < length; i++)

@@ -32,10 +32,11 @@ public class PELSAREXGlobal : MonoBehaviour
     private bool iscallhidemyad;
     public string url_ads;
     int idad;
+    Coroutine refreshTextureLogoMyAd;
 
     void Start()
     {
-        if (mInstance)
+        if (mInstance && mInstance != this)
         {
             Destroy(gameObject);
         }
@@ -134,7 +135,7 @@ public class PELSAREXGlobal : MonoBehaviour
         {
             isshowingmyad = false;
             iscallhidemyad = true;
-            StopCoroutine("RefreshTextureLogoMyAd");
+            if (refreshTextureLogoMyAd != null) StopCoroutine(refreshTextureLogoMyAd);
             iconlogoqagame.GetComponent<Animator>().Play("iconlogoqagameide");
             callsetupmyad();
         }
@@ -177,7 +178,7 @@ public class PELSAREXGlobal : MonoBehaviour
             numbercountmyad = randomIndex;
             if (limyad[numbercountmyad].spmyad == null)
             {
-                StartCoroutine(RefreshTextureLogoMyAd(limyad[numbercountmyad].linkimage, iconlogoqagame.GetComponent<UI2DSprite>()));
+                refreshTextureLogoMyAd = StartCoroutine(RefreshTextureLogoMyAd(limyad[numbercountmyad].linkimage, iconlogoqagame.GetComponent<UI2DSprite>()));
             }
             else
             {

@@ -69,7 +69,7 @@ public class ShopCoinController : MonoBehaviour {
 		// once the count ends.
 		if(duration != 0f){
 			valueCount.newValueTo(GamePref.getCoin(),duration,delay);
-			StartCoroutine(updateCoinLabelSize(duration));
+			StartCoroutine(updateCoinLabelSize(duration + delay));
 		}else{
 			coinLabel.text = GamePref.getCoin()+"";
 			// Size 0 with current anchors lets a layout fitter regrow the parent around the new

@@ -18,8 +18,9 @@ public class UMLevelInitializer : MonoBehaviour {
 		// useOffical is static, so this choice stays in effect across scene loads until it is
 		// changed.
 		string content = useOffical ? UMPref.loadLevelContent(id) : UMPref.loadLevelPreContent(id);
+		// An empty content, such as a level not saved yet, gives no properties and builds nothing.
 		UMFunction.TransformsProperties prop =  JsonUtility.FromJson<UMFunction.TransformsProperties>(content);
-		if(prop.inWater)
+		if(prop != null && prop.inWater)
 		{
 			// Children are copied into an array first. Each replacement is added under this parent
 			// and moved to the old index, which would shift live child indices.
@@ -46,7 +47,7 @@ public class UMLevelInitializer : MonoBehaviour {
 
 		//Level Initializer가 수정한 아이템목록
 		ItemPane.Item[] customItemList = ItemPane.items;
-		if(prop.inWater)
+		if(prop != null && prop.inWater)
 		{
 			// Item prefabs that have a matching water replacer are swapped and textures are kept.
 			// ItemPane.items itself is left unchanged.
@@ -60,7 +61,7 @@ public class UMLevelInitializer : MonoBehaviour {
 
 		if(content != null && content.Trim().Length != 0)
 			UMFunction.TransformsPropertiesToTransform(transform, prop, customItemList);
-		if(prop.inWater)
+		if(prop != null && prop.inWater)
 			UniGOFunc.Instantiate(water,transform);
 	}
 	private ReplaceObject getReplaceObject(string name, ReplaceObject[] list)

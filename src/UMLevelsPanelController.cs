@@ -159,6 +159,7 @@ public class UMLevelsPanelController : MonoBehaviour
 		RectTransform newLayout = UniGOFunc.Instantiate<RectTransform>(layout, parent);
 		newLayout.SetSiblingIndex(layout.parent.childCount - oldFirstSibling-2);
         newLayout.name = "LevelLayout0";
+        newLayout.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, layoutWidth);
 
         RectTransform[] createNewChild = new RectTransform[length];
 

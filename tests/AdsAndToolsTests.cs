@@ -138,6 +138,7 @@ public class AdsAndToolsTests : GameTest, IDisposable
         files["/ads"] = Json(u);
         GameObject promo = MakePromo();
         PELSAREXGlobal g = MakeHouseAds(u + "ads", promo);
+        Assert.Same(g, PELSAREXGlobal.Instance);
         Frames(3);
         Assert.Equal(("bn", "in", "im", true, "rm", "uv", 45f), Settings);
         Assert.Equal("Beta|Play B|80", Shown(promo));

@@ -158,9 +158,12 @@ public class MapsTests : GameTest
         foreach (var (l, s) in new[] { (0, 3), (1, 1), (2, 0), (6, 2) }) GamePref.addStar(0, l, s);
         GamePref.preopenLevel(0, 9);
         var panel = LevelPanel(canvas, 50);
+        ((RectTransform)panel.transform).sizeDelta = new Vector2(1600, 100);
+        ((RectTransform)panel.transform.Find("Levels/LevelLayout")).sizeDelta = new Vector2(1024, 100);
         Frames(1);
         Assert.Equal(new[] { "ClampLeft", "LevelLayout0", "LevelLayout 2", "LevelLayout 3", "ClampRight" },
             panel.transform.Find("Levels").Cast<Transform>().Select(t => t.name));
+        Assert.Equal(new[] { 160f, 1280, 1280, 1280, 160 }, panel.transform.Find("Levels").Cast<Transform>().Select(t => ((RectTransform)t).rect.width));
         Assert.Equal(new[] { 50, 50, 40 }, panel.transform.Find("Levels").Cast<Transform>().Skip(1).Take(3).Select(t => t.childCount));
         bool[] open = Enumerable.Range(0, 140).Select(i => Level(panel, i).GetComponent<Image>().sprite.name == "open").ToArray();
         Assert.Equal(Enumerable.Range(0, 140).Select(i => SceneSwitch.isLevelAvailable(0, i)), open);

@@ -69,6 +69,15 @@ public class MenuAndNavigationTests : GameTest
         Assert.Equal(0, GamePref.getCoin());
     }
 
+    [Fact]
+    public void SpecialLevelsTakeTheirOwnSceneAndPrefab()
+    {
+        var map = new GameSceneList.MapInformation("Map", "Image", "Sound", "Map_Scene", "Map_Playing", "MapLevel_", 10, 2)
+            .addLevel("BossLevel_", "Boss_Playing", new[] { 3 }, true);
+        Assert.Equal(("Boss_Playing", "BossLevel_3"), (map.getLevelScene(2), map.getLevelPrefab(2)));
+        Assert.Equal(("Map_Playing", "MapLevel_4"), (map.getLevelScene(3), map.getLevelPrefab(3)));
+    }
+
     [Theory]
     [InlineData(0, 5, "Map1_Playing", 0, 5)]
     [InlineData(1, 200, "Map4_Playing", 1, 105)]

@@ -223,11 +223,12 @@ public class UserMadeTests : GameTest
         AddLoadingPrefab();
         Make("Ads", null, typeof(ShowAdmob));
         var p = Make("Panel", MakeCanvas().transform, typeof(ScrollRect));
-        ((RectTransform)p.transform).sizeDelta = new Vector2(1280, 400);
+        ((RectTransform)p.transform).sizeDelta = new Vector2(1920, 400);
         var lv = Make("Levels", p.transform, typeof(HorizontalLayoutGroup));
         p.GetComponent<ScrollRect>().content = (RectTransform)lv.transform;
         Make("ClampLeft", lv.transform);
         var lay = Make("LevelLayout", lv.transform);
+        ((RectTransform)lay.transform).sizeDelta = new Vector2(640, 400);
         Make("Text", Make("Button", Make("Frame", lay.transform).transform, typeof(Button)).transform, typeof(Text));
         Make("Button", Make("CreateNew", lay.transform).transform, typeof(Button));
         Make("ClampRight", lv.transform);
@@ -252,6 +253,7 @@ public class UserMadeTests : GameTest
         Transform panel = List(levels, last, perPage);
         Transform[] layouts = Pages(panel);
         Assert.Equal(pages, string.Join("|", layouts.Select(l => string.Join(",", l.Cast<Transform>().Select(s => s.name)))));
+        Assert.All(layouts, l => Assert.Equal(960, ((RectTransform)l).rect.width));
         foreach (Transform slot in layouts.SelectMany(l => l.Cast<Transform>()).Where(s => s.name.StartsWith("Level ")))
             Assert.Equal(slot.name.Substring(6), slot.Find("Button/Text").GetComponent<Text>().text);
         Assert.Equal(arrows, panel.Find("Button/Left").gameObject.activeSelf);
@@ -436,6 +438,13 @@ public class UserMadeTests : GameTest
         Assert.Null(ShownPanel());
         Seconds(1);
         AssertPanel(ShownPanel(), "LEVEL COMPLETE", stars, next, lineCount);
+    }
+
+    [Fact]
+    public void LevelNotSavedYetBuildsNothingAndAddsNoWater()
+    {
+        Play(3, 2, true, L(true, P("UMSquare", 0, 0)));
+        Assert.Equal(new[] { "Hunter", "Goal" }, level.Cast<Transform>().Select(t => t.name));
     }
 
     [Fact]

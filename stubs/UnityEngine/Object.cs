@@ -125,6 +125,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine, null);
         public void StopCoroutine(string methodName) => EngineLoop.StopCoroutines(c => c.owner == this && c.methodName == methodName);
+        public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutines(c => c == routine);
         public void StopAllCoroutines() => EngineLoop.StopCoroutines(c => c.owner == this);
 
         public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time);
