@@ -23,7 +23,8 @@ public class ContentPositionChangeCallBack : MonoBehaviour
             Destroy(this);
         }
         
-        // lastPosition is refreshed on each call, so each distinct move counts once against callTimes.
+        // lastPosition is refreshed on each call, so each distinct move counts once against
+        // callTimes.
         if (lastPosition != transform.localPosition)
         {
             lastPosition = transform.localPosition;

@@ -123,8 +123,7 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool awoken, started;
 
-        public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine, null);
-        public void StopCoroutine(string methodName) => EngineLoop.StopCoroutines(c => c.owner == this && c.methodName == methodName);
+        public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutines(c => c == routine);
         public void StopAllCoroutines() => EngineLoop.StopCoroutines(c => c.owner == this);
 
