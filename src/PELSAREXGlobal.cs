@@ -23,7 +23,7 @@ public class PELSAREXGlobal : MonoBehaviour
     }
 
     //MyAd
-    List<jdiad> limyad = new List<jdiad>();
+    List<MyAd> limyad = new List<MyAd>();
     public GameObject iconlogoqagame;
     private int numbercountmyad;
     private float timeshowingmyad;
@@ -99,7 +99,7 @@ public class PELSAREXGlobal : MonoBehaviour
 
             for (int i = 0; i < N["jdiad"].Count; i++)
             {
-                limyad.Add(new jdiad(N["jdiad"][i]["linkimage"].Value, N["jdiad"][i]["linkdownload"].Value,
+                limyad.Add(new MyAd(N["jdiad"][i]["linkimage"].Value, N["jdiad"][i]["linkdownload"].Value,
                     N["jdiad"][i]["namegame"].Value, N["jdiad"][i]["promotext"].Value));
             }
             GlobalVariable.banneradmob = N["admob"]["banner"].Value;
@@ -210,14 +210,14 @@ public class PELSAREXGlobal : MonoBehaviour
     {
         WWW url = new WWW(linkurl);
         yield return url;
-        Texture2D textFbOther = new Texture2D(230, 70, TextureFormat.RGB24, false);
-        url.LoadImageIntoTexture(textFbOther);
-        if (textFbOther != null && url.error == null)
+        Texture2D logoTexture = new Texture2D(230, 70, TextureFormat.RGB24, false);
+        url.LoadImageIntoTexture(logoTexture);
+        if (logoTexture != null && url.error == null)
         {
-            Sprite sp_fbpopup = Sprite.Create(textFbOther, iconlogogamemyad.sprite2D.rect, new Vector2(0.5f, 0.5f));
-            limyad[numbercountmyad].spmyad = sp_fbpopup;
-            iconlogogamemyad.sprite2D = sp_fbpopup;
-            iconlogoqagame.GetComponent<UIButton>().normalSprite2D = sp_fbpopup;
+            Sprite logoSprite = Sprite.Create(logoTexture, iconlogogamemyad.sprite2D.rect, new Vector2(0.5f, 0.5f));
+            limyad[numbercountmyad].spmyad = logoSprite;
+            iconlogogamemyad.sprite2D = logoSprite;
+            iconlogoqagame.GetComponent<UIButton>().normalSprite2D = logoSprite;
             iconlogoqagame.transform.GetChild(0).GetComponent<UILabel>().text = limyad[numbercountmyad].namegame;
             iconlogoqagame.transform.GetChild(1).GetComponent<UILabel>().text = limyad[numbercountmyad].promotext;
             isreadymyad = true;
@@ -228,16 +228,16 @@ public class PELSAREXGlobal : MonoBehaviour
     {
         WWW url = new WWW(linkurl);
         yield return url;
-        Texture2D textFbOther = new Texture2D(230, 70, TextureFormat.RGB24, false);
-        url.LoadImageIntoTexture(textFbOther);
-        if (textFbOther != null && url.error == null)
+        Texture2D logoTexture = new Texture2D(230, 70, TextureFormat.RGB24, false);
+        url.LoadImageIntoTexture(logoTexture);
+        if (logoTexture != null && url.error == null)
         {
             isshowingmyad = true;
             timeshowingmyad = Time.unscaledTime;
-            Sprite sp_fbpopup = Sprite.Create(textFbOther, iconlogogamemyad.sprite2D.rect, new Vector2(0.5f, 0.5f));
-            limyad[numbercountmyad].spmyad = sp_fbpopup;
-            iconlogogamemyad.sprite2D = sp_fbpopup;
-            iconlogoqagame.GetComponent<UIButton>().normalSprite2D = sp_fbpopup;
+            Sprite logoSprite = Sprite.Create(logoTexture, iconlogogamemyad.sprite2D.rect, new Vector2(0.5f, 0.5f));
+            limyad[numbercountmyad].spmyad = logoSprite;
+            iconlogogamemyad.sprite2D = logoSprite;
+            iconlogoqagame.GetComponent<UIButton>().normalSprite2D = logoSprite;
             iconlogoqagame.transform.GetChild(0).GetComponent<UILabel>().text = limyad[numbercountmyad].namegame;
             iconlogoqagame.transform.GetChild(1).GetComponent<UILabel>().text = limyad[numbercountmyad].promotext;
             if (!iscallhidemyad)
