@@ -98,12 +98,12 @@ public class AdManager : MonoBehaviour
                 GlobalVariable.numbercalladsunity++;
                 string _key_playerprefs = DateTime.Now.Year + string.Empty + DateTime.Now.Month + string.Empty + DateTime.Now.Day + ":" + GlobalVariable.numbercalladsunity;
                 PlayerPrefs.SetString("adsunity", _key_playerprefs);
-                int diamond_reward_finished = 100;
+                int coin_reward_finished = 100;
                 if (GlobalVariable.numbercalladsunity >= 5)
                 {
-                    diamond_reward_finished = 50;
+                    coin_reward_finished = 50;
                 }
-                onSuccessEvent.Invoke(diamond_reward_finished);
+                onSuccessEvent.Invoke(coin_reward_finished);
                 break;
             case ShowResult.Failed:
                 // A failed ad also counts and still pays: 50, or 10 from the fifth ad of the day.
@@ -111,12 +111,12 @@ public class AdManager : MonoBehaviour
                 GlobalVariable.numbercalladsunity++;
                 string _key_playerprefs_1 = DateTime.Now.Year + string.Empty + DateTime.Now.Month + string.Empty + DateTime.Now.Day + ":" + GlobalVariable.numbercalladsunity;
                 PlayerPrefs.SetString("adsunity", _key_playerprefs_1);
-                int diamond_reward_failed = 50;
+                int coin_reward_failed = 50;
                 if (GlobalVariable.numbercalladsunity >= 5)
                 {
-                    diamond_reward_failed = 10;
+                    coin_reward_failed = 10;
                 }
-                onSuccessEvent.Invoke(diamond_reward_failed);
+                onSuccessEvent.Invoke(coin_reward_failed);
                 break;
             case ShowResult.Skipped:
                 Debug.Log("I swear this has never happened to me before");

@@ -55,16 +55,16 @@ public class CharacterInterface : MonoBehaviour
             }
         }
 
-        Map3_GameStateController mM_gameStateController = UniGOFunc.getParent(transform, typeof(Canvas)).GetComponentInChildren<Map3_GameStateController>();
-        if (mM_gameStateController && mM_gameStateController != null)
+        Map3_GameStateController map3GameStateController = UniGOFunc.getParent(transform, typeof(Canvas)).GetComponentInChildren<Map3_GameStateController>();
+        if (map3GameStateController != null)
         {
             if (goalTags != null && goalTags.Length != 0)
             {
-                mM_gameStateController.addAsSatisfyCharacter(this);
+                map3GameStateController.addAsSatisfyCharacter(this);
             }
             if (breakTags != null && breakTags.Length != 0)
             {
-                mM_gameStateController.addAsFailableCharacter(this);
+                map3GameStateController.addAsFailableCharacter(this);
             }
         }
 

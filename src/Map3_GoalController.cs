@@ -57,26 +57,26 @@ public class Map3_GoalController : MonoBehaviour
 
     private void _OnTriggerStay2D(Collider2D other)
     {
-        bool _boolTemp = false;
+        bool isHit = false;
         if (UniversalFunc.isExist(other.transform.tag, hunterTags) == false)
             return;
 
         CharacterInterface character = other.transform.GetComponent<CharacterInterface>();
         if (character != null && character.collisionStatus == CharacterInterface.CharacterStatus.Satisfy)
         {
-            _boolTemp = (character.collisionStatus == CharacterInterface.CharacterStatus.Satisfy);
+            isHit = (character.collisionStatus == CharacterInterface.CharacterStatus.Satisfy);
         }
-        if (_boolTemp) this.satisfiedHunters.Add(other); else this.satisfiedHunters.Remove(other);
+        if (isHit) this.satisfiedHunters.Add(other); else this.satisfiedHunters.Remove(other);
         this.inTrigger = this.satisfiedHunters.Count > 0;
         this.updateAnimation();
     }
 
     private void updateAnimation()
     {
-        bool isGoaded = inTrigger || (this.huntedCount > 0);
+        bool isGoal = inTrigger || (this.huntedCount > 0);
 
         // The animator is written only when the state flips.
-        if (this.isGoaled != isGoaded)
+        if (this.isGoaled != isGoal)
         {
             this.isGoaled = !this.isGoaled;
             this.anim.SetBool(this.animCondition, this.isGoaled);
@@ -110,18 +110,18 @@ public class Map3_GoalController : MonoBehaviour
         }
         return ownedCharacters.Count;
     }
-    private bool isCollide(Collider2D rectTransfom1, Collider2D rectTransform2)
+    private bool isCollide(Collider2D collider1, Collider2D collider2)
     {
-        Vector2 ransfom1MinPosition = (Vector2)rectTransfom1.bounds.min;
-        Vector2 ransfom1MaxPosition = (Vector2)rectTransfom1.bounds.max;
-        Vector2 ransfom2MinPosition = (Vector2)rectTransform2.bounds.min;
-        Vector2 ransfom2MaxPosition = (Vector2)rectTransform2.bounds.max;
+        Vector2 collider1MinPosition = collider1.bounds.min;
+        Vector2 collider1MaxPosition = collider1.bounds.max;
+        Vector2 collider2MinPosition = collider2.bounds.min;
+        Vector2 collider2MaxPosition = collider2.bounds.max;
 
         // This compares bounding boxes only, with inclusive edges, so boxes that just touch count.
         // Z is ignored.
-        return ransfom1MaxPosition.x >= ransfom2MinPosition.x &&
-            ransfom1MinPosition.x <= ransfom2MaxPosition.x &&
-            ransfom1MaxPosition.y >= ransfom2MinPosition.y &&
-            ransfom1MinPosition.y <= ransfom2MaxPosition.y;
+        return collider1MaxPosition.x >= collider2MinPosition.x &&
+            collider1MinPosition.x <= collider2MaxPosition.x &&
+            collider1MaxPosition.y >= collider2MinPosition.y &&
+            collider1MinPosition.y <= collider2MaxPosition.y;
     }
 }

@@ -20,8 +20,8 @@ public class Map4_TriggerGoalConroller : MonoBehaviour {
     /// </summary>
     Rigidbody2D[] hunters;
     bool[] isHuntersIdle;
-    bool[] isHuntersOn;
-    bool[] isHunterOn2;
+    bool[] isHuntersAboveGoal;
+    bool[] isHuntersOnCanvas;
 
     public bool checkPosition = true;
 
@@ -58,14 +58,14 @@ public class Map4_TriggerGoalConroller : MonoBehaviour {
         GameObject[] objects = UniGOFunc.getAllGameObjectbyTags(hunterTags);
         hunters = new Rigidbody2D[objects.Length];
         isHuntersIdle = new bool[objects.Length];
-        isHuntersOn = new bool[objects.Length];
-        isHunterOn2 = new bool[objects.Length];
+        isHuntersAboveGoal = new bool[objects.Length];
+        isHuntersOnCanvas = new bool[objects.Length];
         for (int n = 0; n < objects.Length; n ++)
         {
             hunters[n] = objects[n].GetComponent<Rigidbody2D>();
             isHuntersIdle[n] = true;
-            isHuntersOn[n] = true;
-            isHunterOn2[n] = true;
+            isHuntersAboveGoal[n] = true;
+            isHuntersOnCanvas[n] = true;
         }
     }
 
@@ -74,15 +74,15 @@ public class Map4_TriggerGoalConroller : MonoBehaviour {
         if (hunters == null || hunters.Length==0) return;
         if(canvas==null) canvas = UniGOFunc.getParent(transform, typeof(Canvas)).GetComponent<RectTransform>();
         Vector2 canvasMin = canvas.TransformPoint(canvas.rect.min);
-        Vector2 selfBoolCenter = transform.TransformPoint(GetComponent<RectTransform>().rect.center);
+        Vector2 goalCenter = transform.TransformPoint(GetComponent<RectTransform>().rect.center);
         for (int n = 0; n < hunters.Length; n ++)
         {
             Vector2 hunterCenter = hunters[n].transform.TransformPoint(hunters[n].GetComponent<RectTransform>().rect.center);
-            isHuntersOn[n] = hunterCenter.y >= selfBoolCenter.y;
+            isHuntersAboveGoal[n] = hunterCenter.y >= goalCenter.y;
             // Any hunter whose centre is more than 10 units below the canvas bottom counts as
             // gone. When all hunters are gone, game over is forced even while they are still
             // moving.
-            isHunterOn2[n] = hunterCenter.y >= canvasMin.y-10;
+            isHuntersOnCanvas[n] = hunterCenter.y >= canvasMin.y-10;
         }
     }
 
@@ -120,7 +120,7 @@ public class Map4_TriggerGoalConroller : MonoBehaviour {
     bool isNotAvailableForPlay()
     {
         if (hunters == null || hunters.Length == 0) return false;
-        foreach (var hunter in isHuntersOn)
+        foreach (var hunter in isHuntersAboveGoal)
         {
             if (hunter)
             {
@@ -133,7 +133,7 @@ public class Map4_TriggerGoalConroller : MonoBehaviour {
     bool isForceNotAvailableForPlay()
     {
         if (hunters == null || hunters.Length == 0) return false;
-        foreach (var hunter in isHunterOn2)
+        foreach (var hunter in isHuntersOnCanvas)
         {
             if (hunter)
             {

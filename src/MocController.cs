@@ -55,67 +55,64 @@ public class MocController : MonoBehaviour
         float lowerRightLoopStartSize = spaceLeftStartSize + bottomSize / 2;
 
 
-        Vector2 localPosition;
-        Vector2 localVector;
+        Vector2 worldPosition;
+        Vector2 worldDirection;
         if (currentSize < spaceRightStartSize)
         {
-            localPosition = parent.TransformPoint(this.parent.rect.center + new Vector2(currentSize, shortSize / 2));
-            localVector = parent.TransformDirection(new Vector2(0, 1));
+            worldPosition = parent.TransformPoint(this.parent.rect.center + new Vector2(currentSize, shortSize / 2));
+            worldDirection = parent.TransformDirection(new Vector2(0, 1));
         }
         else if (currentSize < upperLeftLoopStartSize)
         {
             // The angle runs from 90 to -90 degrees, top to bottom of the right half circle.
-            // Despite the names, x uses the cosine and y the sine.
             float rotateAngle = -((currentSize - spaceRightStartSize) / (bottomSize / 2) - .5f) * 180;
-            float rotateCos = Mathf.Sin(rotateAngle * Mathf.Deg2Rad);
-            float rotateSin = Mathf.Cos(rotateAngle * Mathf.Deg2Rad);
+            float rotateSin = Mathf.Sin(rotateAngle * Mathf.Deg2Rad);
+            float rotateCos = Mathf.Cos(rotateAngle * Mathf.Deg2Rad);
 
-            localPosition = parent.TransformPoint(this.parent.rect.center + new Vector2(spaceSize / 2, 0) + new Vector2(rotateSin * shortSize / 2, rotateCos * shortSize / 2));
+            worldPosition = parent.TransformPoint(this.parent.rect.center + new Vector2(spaceSize / 2, 0) + new Vector2(rotateCos * shortSize / 2, rotateSin * shortSize / 2));
             // The direction is the outward radius, so the hook's up always points away from the
             // loop.
-            localVector = parent.TransformDirection(new Vector2(rotateSin, rotateCos));
+            worldDirection = parent.TransformDirection(new Vector2(rotateCos, rotateSin));
         }
         else if (currentSize < spaceLeftStartSize)
         {
             Vector2 positionOffSet = this.parent.rect.center + new Vector2(spaceSize / 2, -shortSize / 2);
             positionOffSet.x -= (currentSize - upperLeftLoopStartSize);
-            localPosition = parent.TransformPoint(positionOffSet);
-            localVector = parent.TransformDirection(new Vector2(0, -1));
+            worldPosition = parent.TransformPoint(positionOffSet);
+            worldDirection = parent.TransformDirection(new Vector2(0, -1));
         }
         else if (currentSize < lowerRightLoopStartSize)
         {
             // The angle runs from -90 to -270 degrees: bottom, then leftmost, then top of the left
             // half circle.
             float rotateAngle = ((spaceLeftStartSize - currentSize) / (bottomSize / 2) - .5f) * 180;
-            float rotateCos = Mathf.Sin(rotateAngle * Mathf.Deg2Rad);
-            float rotateSin = Mathf.Cos(rotateAngle * Mathf.Deg2Rad);
+            float rotateSin = Mathf.Sin(rotateAngle * Mathf.Deg2Rad);
+            float rotateCos = Mathf.Cos(rotateAngle * Mathf.Deg2Rad);
 
-            localPosition = parent.TransformPoint(this.parent.rect.center - new Vector2(spaceSize / 2, 0) + new Vector2(rotateSin * shortSize / 2, rotateCos * shortSize / 2));
-            localVector = parent.TransformDirection(new Vector2(rotateSin, rotateCos));
+            worldPosition = parent.TransformPoint(this.parent.rect.center - new Vector2(spaceSize / 2, 0) + new Vector2(rotateCos * shortSize / 2, rotateSin * shortSize / 2));
+            worldDirection = parent.TransformDirection(new Vector2(rotateCos, rotateSin));
         }
         else
         {
             // The offset is negative here and covers the left half of the top straight, which
             // closes the lap at the start point.
-            localPosition = parent.TransformPoint(this.parent.rect.center + new Vector2(currentSize - totalPerimeter, shortSize / 2));
-            localVector = parent.TransformDirection(new Vector2(0, 1));
+            worldPosition = parent.TransformPoint(this.parent.rect.center + new Vector2(currentSize - totalPerimeter, shortSize / 2));
+            worldDirection = parent.TransformDirection(new Vector2(0, 1));
         }
 
          // NaN marks the first call, when the pose is set directly.
          if (float.IsNaN(this.lastPosition.x))
         {
-            transform.rotation = Quaternion.FromToRotation(new Vector2(0, 1), localVector);
+            transform.rotation = Quaternion.FromToRotation(new Vector2(0, 1), worldDirection);
             // Assigning a Vector2 sets z to 0 here. Later calls keep the existing z.
-            this.transform.position = localPosition;
-            this.lastPosition = localPosition;
+            this.transform.position = worldPosition;
+            this.lastPosition = worldPosition;
             return;
         }
-        transform.rotation = Quaternion.FromToRotation(new Vector2(0, 1), localVector);
-        Vector2 movingDistance = new Vector2(localPosition.x, localPosition.y) - this.lastPosition;
+        transform.rotation = Quaternion.FromToRotation(new Vector2(0, 1), worldDirection);
+        this.transform.position = new Vector3(worldPosition.x, worldPosition.y, transform.position.z);
 
-        this.transform.position = new Vector3(localPosition.x, localPosition.y, transform.position.z);
-
-        this.lastPosition = localPosition;
+        this.lastPosition = worldPosition;
 
     }
 

@@ -132,15 +132,15 @@ public class ShowAdmob : MonoBehaviour
                                 + GlobalVariable.numbercalladsunity;
         PlayerPrefs.SetString("adsunity", dateShowString);
 
-        int resgoldtmp = 100;
+        int rewardCoins = 100;
         // The first four views pay 100; from the fifth on, they pay 50.
         if (GlobalVariable.numbercalladsunity >= 5)
         {
-            resgoldtmp = 50;
+            rewardCoins = 50;
         }
         
         // Goes to the event passed by the most recent ShowAd call.
-        onSuccessEvent.Invoke(resgoldtmp);
+        onSuccessEvent.Invoke(rewardCoins);
     }
 
     public void ShowAd( GlobalFunction.IntEvent onSuccessEvent )

@@ -23,8 +23,8 @@ public class TransformArrange
     public static void arrangeVertical(RectTransform parent, RectTransform[] recttransforms, Vector2 itemSize, Vector2 itemDistance, Vector2 sideDistance, int numberPerLine)
     {
         float width = numberPerLine * itemSize.x + 2 * sideDistance.x + (numberPerLine - 1) * itemDistance.x;
-        int height1 = Mathf.CeilToInt((float)recttransforms.Length / (float)numberPerLine);
-        float height = height1 * itemSize.y + 2 * sideDistance.y + (height1 - 1) * itemDistance.y;
+        int rowCount = Mathf.CeilToInt((float)recttransforms.Length / numberPerLine);
+        float height = rowCount * itemSize.y + 2 * sideDistance.y + (rowCount - 1) * itemDistance.y;
         parent.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
         parent.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
 
