@@ -90,7 +90,7 @@ public class ColliderArrangment : MonoBehaviour
 	{
 		// At most 20 overlaps are examined per collider.
 		Collider2D[] results = new Collider2D[20];
-		int num = coll.OverlapCollider(new ContactFilter2D(), results);
+		coll.OverlapCollider(new ContactFilter2D(), results);
 
 		foreach(Collider2D overlap in results)
 		{

@@ -6,7 +6,7 @@ public class ExplodeWhileMoveOut : MonoBehaviour {
 	RectTransform canvas;
 	Collider2D coll;
 	void Awake() {
-		particle = ((Resources.Load("BallExplode", typeof(Transform))) as Transform).GetComponent<ParticleSystem>();
+		particle = (Resources.Load("BallExplode", typeof(Transform)) as Transform).GetComponent<ParticleSystem>();
 		coll = GetComponent<Collider2D> ();
 	}
 	void Update () {

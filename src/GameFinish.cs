@@ -12,7 +12,6 @@ public class GameFinish : MonoBehaviour {
 	public IEnumerator gameComplete(Transform upperCanvas, float delay) {
 		yield return new WaitForSeconds (delay);
 		finished = true;
-		CoinController coinManager = FindObjectOfType<CoinController> ();
 		LinePhysics2D lineManager = FindObjectOfType<LinePhysics2D> ();
 		int numberOfStar = getCurrentStar ();
 		int numberOfLine = lineManager.lineCount;
@@ -40,7 +39,6 @@ public class GameFinish : MonoBehaviour {
 	int prefUpdate(int starNumber){
 		// Negative stored values count as zero, so an unplayed level gives full credit.
 		int oldStarNumber = Mathf.Max (GamePref.getStarPerLevel (GameGlobalEnviroment.mapID, GameGlobalEnviroment.levelID),0);
-		int currentStarNumber = starNumber;
 		if (oldStarNumber <= starNumber) {
 			GamePref.addStar (GameGlobalEnviroment.mapID, GameGlobalEnviroment.levelID, starNumber - oldStarNumber);
 		}

@@ -19,13 +19,11 @@ public class GameMap_LevelPanelController : MonoBehaviour
         // An out-of-range map id is pulled into 0..maps.Length-1 and written back. levelID is
         // reset to -1 so a returning scene does not reopen a level.
         int mapID = Mathf.Max(0, Mathf.Min(GameGlobalEnviroment.mapID, maps.Length - 1));
-        int levelID = Mathf.Max(0, Mathf.Min(GameGlobalEnviroment.levelID, maps[mapID].numberOfLevel - 1));
         GameGlobalEnviroment.mapID = mapID;
         GameGlobalEnviroment.levelID = -1;
 
         int currentLevel = GamePref.getMapPlayingLevel(mapID);
 
-        RectTransform contentRectTransform = GetComponent<RectTransform>();
         RectTransform levels = transform.Find("Levels").GetComponent<RectTransform>();
         RectTransform layout = levels.transform.Find("LevelLayout").GetComponent<RectTransform>();
         RectTransform prefabLevel = layout.transform.GetChild(0).GetComponent<RectTransform>();

@@ -13,7 +13,7 @@ public class HunterDestroyerAnimation : MonoBehaviour
     public void animate(Vector2 position)
     {
         ParticleSystem particleSystem = GameObject.Instantiate<ParticleSystem>(this.particleSystem, this.transform, false);
-        particleSystem.transform.position = (Vector3)position;
+        particleSystem.transform.position = position;
         particleSystem.gameObject.SetActive(true);
 
         particleSystem.Play();

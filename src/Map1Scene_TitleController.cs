@@ -7,7 +7,6 @@ public class Map1Scene_TitleController : MonoBehaviour
     {
         GameSceneList.MapInformation[] maps = GameSceneList.mapsInformation;
         int mapID = Mathf.Max(0, Mathf.Min(GameGlobalEnviroment.mapID, maps.Length - 1));
-        int levelID = Mathf.Max(0, Mathf.Min(GameGlobalEnviroment.levelID, maps[mapID].numberOfLevel - 1));
 
         GetComponent<Text>().text = maps[mapID].mapName;
     }

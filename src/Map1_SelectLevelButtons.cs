@@ -8,7 +8,6 @@ public class Map1_SelectLevelButtons : MonoBehaviour
     {
         GameSceneList.MapInformation[] maps = GameSceneList.mapsInformation;
         int mapID = Mathf.Max(0, Mathf.Min(GameGlobalEnviroment.mapID, maps.Length - 1));
-        int levelID = Mathf.Max(0, Mathf.Min(GameGlobalEnviroment.levelID, maps[mapID].numberOfLevel - 1));
         GameGlobalEnviroment.mapID = mapID;
         GameGlobalEnviroment.levelID = -1;
         

@@ -45,7 +45,6 @@ public class Map2P2Function : MonoBehaviour
         CoinController coinController = FindObjectOfType<CoinController>();
         int gainedCoin = coinController.addedCoin;
         int totalCoin = coinController.currentCoin;
-        int _star = star;
 
         // Only the part of the stars above the saved best is added.
         prefUpdate(star, gainedCoin);
@@ -66,7 +65,6 @@ public class Map2P2Function : MonoBehaviour
         // A negative stored value is treated as 0. Example: stored 1, earned 3 adds 2. Earning
         // fewer than stored adds nothing.
         int currentLevelStar = Mathf.Max(GamePref.getStarPerLevel(GameGlobalEnviroment.mapID, GameGlobalEnviroment.levelID), 0);
-        int addedStarNumber = starNumber;
 
         if (currentLevelStar <= starNumber)
         {

@@ -98,7 +98,6 @@ public class Map3_GameStateController : MonoBehaviour
     private void prefUpdate(int starNumber, int coinNumber)
     {
         int currentLevelStar = Mathf.Max(GamePref.getStarPerLevel(GameGlobalEnviroment.mapID, GameGlobalEnviroment.levelID), 0);
-        int addedStarNumber = starNumber;
 
         if (currentLevelStar <= starNumber)
         {

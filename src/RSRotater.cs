@@ -69,8 +69,6 @@ public class RSRotater : MonoBehaviour
 		main.scaler.transform.rotation *= Quaternion.Euler(0,0,deg);
 
 
-		float mag = mousePos.magnitude-oldMagnitude;
-
 		// Refits the selected object to the rotated frame.
 		updateControllable();
 		oldMagnitude = mousePos.magnitude;
@@ -85,7 +83,7 @@ public class RSRotater : MonoBehaviour
 	}
 	private Vector2 mouseLocalPosition()
 	{
-		return transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint((Vector3)Input.mousePosition));
+		return transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
 	}
 	private void updateControllable()
 	{

@@ -169,6 +169,6 @@ public class RSScaler : MonoBehaviour
 	}
 	private Vector2 mouseLocalPosition(Transform origin)
 	{
-		return origin.InverseTransformPoint(Camera.main.ScreenToWorldPoint((Vector3)Input.mousePosition));
+		return origin.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
 	}
 }

@@ -169,7 +169,7 @@ public class RectangleScaler : MonoBehaviour
 	private Vector2 mouseLocalPosition(Transform origin)
 	{
 		// Requires Camera.main.
-		return origin.InverseTransformPoint(Camera.main.ScreenToWorldPoint((Vector3)Input.mousePosition));
+		return origin.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
 	}
 	//겹치는 객체로 가져오기
 	RSRegister getOverlapPoint(Vector2 point, List<RSRegister> rectTransforms)

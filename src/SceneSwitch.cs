@@ -80,7 +80,7 @@ public static class SceneSwitch {
     public static  void addLoadingText(){
         Transform preload = Resources.Load("Loading", typeof (Transform)) as Transform;
         Canvas uppderCanvas = UniGOFunc.uppderCanvas();
-        Transform loadingTransform = UniGOFunc.Instantiate(preload,uppderCanvas.transform);
+        UniGOFunc.Instantiate(preload,uppderCanvas.transform);
     }
 
     /// <summary>

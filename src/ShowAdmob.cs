@@ -166,14 +166,14 @@ public class ShowAdmob : MonoBehaviour
 
     public void hideBanner()
     {
-        if ((bannerView) != null)
+        if (bannerView != null)
             bannerView.Hide();
     }
 
     public void showBanner()
     {
 
-        if ((bannerView) != null)
+        if (bannerView != null)
             bannerView.Show();
     }
 

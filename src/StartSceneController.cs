@@ -59,7 +59,7 @@ public class StartSceneController : MonoBehaviour {
     /// </summary>
     public void shopCoinButton() {
         if(shopCoin == null){
-            shopCoin = (UniGOFunc.Instantiate(Resources.Load("ShopCoins",typeof(Transform)) as Transform,UniGOFunc.getParent(transform,typeof(Canvas))) as Transform).GetComponent<ShopCoinController>();
+            shopCoin = UniGOFunc.Instantiate(Resources.Load("ShopCoins",typeof(Transform)) as Transform,UniGOFunc.getParent(transform,typeof(Canvas))).GetComponent<ShopCoinController>();
         }
         shopCoin.show();
     }

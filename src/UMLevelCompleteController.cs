@@ -51,7 +51,7 @@ public class UMLevelCompleteController : MonoBehaviour
 
 
 		Text title = transform.Find("Background/Top/Title/Text").GetComponent<Text>();
-		Transform button = (transform.Find("Background/Button"));
+		Transform button = transform.Find("Background/Button");
 		if (!win)
 		{
 			title.text = GameLanguage.getText("LF");

@@ -99,10 +99,10 @@ public class UMLevelsPanelController : MonoBehaviour
             - (scrollRect.content.GetComponent<HorizontalLayoutGroup>().spacing * 2)) / 2;
         
         //setwidth of locks
-        RectTransform clampRight = (transform.Find("Levels/ClampRight").GetComponent<RectTransform>());
+        RectTransform clampRight = transform.Find("Levels/ClampRight").GetComponent<RectTransform>();
         // The side clamps fill the space beside one page. A 1920 panel, a 960 page and spacing 20
         // give (1920-960-40)/2 = 460 each.
-        RectTransform clampLeft = (transform.Find("Levels/ClampLeft").GetComponent<RectTransform>());
+        RectTransform clampLeft = transform.Find("Levels/ClampLeft").GetComponent<RectTransform>();
 
         clampRight.SetSizeWithCurrentAnchors( RectTransform.Axis.Horizontal ,  clampWidth);
         clampLeft.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, clampWidth);
@@ -176,7 +176,7 @@ public class UMLevelsPanelController : MonoBehaviour
                 newLayout = UniGOFunc.Instantiate<RectTransform>(layout,   parent);
 
 				newLayout.SetSiblingIndex(layout.parent.childCount - oldFirstSibling-2 );
-				newLayout.name = "LevelLayout " + ((((i + 1) / numberPerLayout) + 1));
+				newLayout.name = "LevelLayout " + ((i + 1) / numberPerLayout + 1);
 				newLayout.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, layoutWidth);
             }
 

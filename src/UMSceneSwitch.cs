@@ -71,6 +71,6 @@ public static class UMSceneSwitch
 
         Canvas uppderCanvas = UniGOFunc.uppderCanvas();
 
-        Transform loading = UniGOFunc.Instantiate(loadingPrefab, uppderCanvas.transform);
+        UniGOFunc.Instantiate(loadingPrefab, uppderCanvas.transform);
     }
 }

@@ -68,7 +68,7 @@ public class UMShareAsk : MonoBehaviour
         Image image = transform.Find("Board/Image/Image").GetComponent<Image>();
 
         // Keeps the preview at the screen's aspect: 1920x1080 gives 1.78.
-        image.GetComponent<AspectRatioFitter>().aspectRatio = (float)(tex.width) / tex.height;
+        image.GetComponent<AspectRatioFitter>().aspectRatio = (float)tex.width / tex.height;
         image.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 
 

@@ -24,7 +24,6 @@ public class UpdatePrefab : MonoBehaviour {
 			// Keep the placeholder's place among its siblings, which sets draw and layout order.
 			newTf.SetSiblingIndex (transform.GetSiblingIndex());
 			RectTransform tx = transform.GetComponent<RectTransform>();
-			RectTransform tParent = transform.parent != null ? transform.parent.GetComponent<RectTransform>() : null;
 			RectTransform rectTrn = newTf.GetComponent<RectTransform> ();
 			if (tx != null && rectTrn != null) {
 				// Read the prefab size before changing anchors so the copy keeps that size.
