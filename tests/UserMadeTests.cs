@@ -242,7 +242,7 @@ public class UserMadeTests : GameTest
 
     static Transform[] Pages(Transform panel) => panel.Find("Levels").Cast<Transform>().Where(t => t.name.StartsWith("LevelLayout")).ToArray();
 
-    // Job 18: level list.
+    // Level list.
 
     [Theory]
     [InlineData(2, 2, 2, "Level 1,Level 2|CreateNew", true)]
@@ -279,7 +279,7 @@ public class UserMadeTests : GameTest
         Assert.Equal(scene == "UMSimulation", UMLevelInitializer.useOffical);
     }
 
-    // Job 19: editor.
+    // Editor.
 
     [Theory]
     [InlineData(true, true, "UMSquare,UMTriangle", false)]
@@ -403,7 +403,7 @@ public class UserMadeTests : GameTest
         Assert.Equal(button != "test", UMLevelInitializer.useOffical);
     }
 
-    // Job 20: play.
+    // Play.
 
     [Theory]
     [InlineData(false, true)]
@@ -476,7 +476,7 @@ public class UserMadeTests : GameTest
         Assert.Equal(id, UMSceneSwitch.currentID);
     }
 
-    // Job 21: share.
+    // Share.
 
     [Fact]
     public void ShareButtonCapturesThePreviewAndSharesTheScreenshot()
