@@ -30,14 +30,14 @@ public class BubbleGenerator : MonoBehaviour {
 	float genBubble() {
 		// The spawn point lies on the rect's diagonal from min to max, at a random fraction.
 		Vector3 position = transform.TransformPoint(Vector2.Lerp (rectTransform.rect.min, rectTransform.rect.max, Random.Range (0f, 1f)));
-		ParticleSystem temp = UniGOFunc.Instantiate(bubbles [Random.Range (0, bubbles.Length)].transform,transform).GetComponent<ParticleSystem> ();
-		position.z = temp.transform.position.z;
-		temp.transform.position = position;
-		temp.gameObject.SetActive (true);
-		temp.Play ();
+		ParticleSystem bubble = UniGOFunc.Instantiate(bubbles [Random.Range (0, bubbles.Length)].transform,transform).GetComponent<ParticleSystem> ();
+		position.z = bubble.transform.position.z;
+		bubble.transform.position = position;
+		bubble.gameObject.SetActive (true);
+		bubble.Play ();
 		// The clone is destroyed once its duration plus its start lifetime has passed, so the last
 		// particles can finish.
-		Destroy (temp.gameObject, temp.main.duration + temp.main.startLifetimeMultiplier);
-		return temp.main.duration;
+		Destroy (bubble.gameObject, bubble.main.duration + bubble.main.startLifetimeMultiplier);
+		return bubble.main.duration;
 	}
 }

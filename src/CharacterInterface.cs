@@ -219,10 +219,10 @@ public class CharacterInterface : MonoBehaviour
 
     protected bool isInside(Transform otherTransform)
     {
-        Line2 minBound = collidersBound(transform);
-        Line2 maxBound = collidersBound(otherTransform);
+        Line2 ownBound = collidersBound(transform);
+        Line2 otherBound = collidersBound(otherTransform);
         // Containment is tested both ways, so either box lying inside the other counts.
-        return isInside(minBound, maxBound) || isInside(maxBound, minBound);
+        return isInside(ownBound, otherBound) || isInside(otherBound, ownBound);
     }
 
     /// <summary>
@@ -263,14 +263,14 @@ public class CharacterInterface : MonoBehaviour
     /// The outer box grows by broaden on every side. Left and bottom edges are inclusive, right and
     /// top strict. With outer x 0..10 and broaden 1, inner x from -1 up to just under 11 passes.
     /// </summary>
-    private bool isInside(Line2 minBound, Line2 maxBound)
+    private bool isInside(Line2 innerBound, Line2 outerBound)
     {
-        maxBound = new Line2(maxBound.p1, maxBound.p2);
-        maxBound.p1.x -= broaden;
-        maxBound.p1.y -= broaden;
-        maxBound.p2.x += broaden;
-        maxBound.p2.y += broaden;
-        return minBound.p1.x >= maxBound.p1.x && minBound.p1.y >= maxBound.p1.y &&
-            minBound.p2.x < maxBound.p2.x && minBound.p2.y < maxBound.p2.y;
+        outerBound = new Line2(outerBound.p1, outerBound.p2);
+        outerBound.p1.x -= broaden;
+        outerBound.p1.y -= broaden;
+        outerBound.p2.x += broaden;
+        outerBound.p2.y += broaden;
+        return innerBound.p1.x >= outerBound.p1.x && innerBound.p1.y >= outerBound.p1.y &&
+            innerBound.p2.x < outerBound.p2.x && innerBound.p2.y < outerBound.p2.y;
     }
 }

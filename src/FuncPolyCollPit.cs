@@ -564,12 +564,12 @@ public static class FuncPolyCollPit
 
             result.Add(list[roundCurrent]);
 
-            float temp = current;
+            float previous = current;
             current += 1f;
 
             // Stops once the end position falls inside the step just taken, tested both unwrapped
             // and wrapped into [0, length).
-            if (Line2.isBeetween(to, temp, current) || Line2.isBeetween(to,toPositive(temp, list.Length),toPositive(current, list.Length)))
+            if (Line2.isBeetween(to, previous, current) || Line2.isBeetween(to,toPositive(previous, list.Length),toPositive(current, list.Length)))
             {
                 int roundNext = Mathf.FloorToInt(toPositive(current, list.Length));
                 int roundTo = Mathf.FloorToInt(toPositive(to, list.Length));
@@ -613,10 +613,10 @@ public static class FuncPolyCollPit
 
             result.Add(list[roundCurrent]);
 
-            float temp = current;
+            float previous = current;
             current -= 1f;
 
-            if (Line2.isBeetween(to, temp, current) || Line2.isBeetween(to, toPositive(temp, list.Length), toPositive(current, list.Length)))
+            if (Line2.isBeetween(to, previous, current) || Line2.isBeetween(to, toPositive(previous, list.Length), toPositive(current, list.Length)))
             {
                 int roundNext = Mathf.FloorToInt(toPositive(current, list.Length));
                 int roundTo = Mathf.FloorToInt(toPositive(to, list.Length));

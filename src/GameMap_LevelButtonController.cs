@@ -14,29 +14,29 @@ public class GameMap_LevelButtonController : MonoBehaviour
     {
         Transform level = transform.GetChild(0);
         Transform text = level.GetChild(0);
-        Transform starStable = level.Find("Star");
+        Transform starTransform = level.Find("Star");
         Text ui = text.GetComponent<Text>();
 
         if (star >= 0)
         {
-            setImage(starStable, starSprite[star]);
+            setImage(starTransform, starSprite[star]);
             setImage(level, _levelEnabled);
         }
         else if (star == -2 || preOpened)
         {
-            setImage(starStable, starSprite[0]);
+            setImage(starTransform, starSprite[0]);
             setImage(level, _levelEnabled);
         }
         else
         {
-            setImage(starStable, starSprite[0]);
-            setImage(starStable, starSprite[0]);
+            setImage(starTransform, starSprite[0]);
+            setImage(starTransform, starSprite[0]);
             setImage(level, _levelLocked);
         }
 
         ui.text = (levelID + 1).ToString();
         level.gameObject.SetActive(true);
-        starStable.gameObject.SetActive(true);
+        starTransform.gameObject.SetActive(true);
     }
 
     void setImage(Transform transform, Sprite sprite)

@@ -20,13 +20,13 @@ public class GameSceneList : MonoBehaviour
 
     private static MapInformation[] initMapInformation()
     {
-        string[] map2BackGroundMusic = new string[] { "backgroundAudioMap1_1", "backgroundAudioMap1_2",
+        string[] backgroundMusic = new string[] { "backgroundAudioMap1_1", "backgroundAudioMap1_2",
                                                       "backgroundAudioMap1_3", "backgroundAudioMap1_4" };
         MapInformation[] mapsInformation = new MapInformation[]
         {
-            new MapInformation("Map 1","Map1_Preview_Image" ,"Map1_Background_Sound" ,"Map1_Scene","Map1_Playing","Map1Level_",140,2,map2BackGroundMusic),
-            new MapInformation("Map 2","Map4_Preview_Image" ,"Map1_Background_Sound" ,"Map1_Scene","Map4_Playing","Map4Level_",106,2,map2BackGroundMusic),
-            new MapInformation("Map 3","Map3_Preview_Image" ,"Map1_Background_Sound" ,"Map1_Scene","Map3_Playing","Map3Level_",120,2,map2BackGroundMusic)
+            new MapInformation("Map 1","Map1_Preview_Image" ,"Map1_Background_Sound" ,"Map1_Scene","Map1_Playing","Map1Level_",140,2,backgroundMusic),
+            new MapInformation("Map 2","Map4_Preview_Image" ,"Map1_Background_Sound" ,"Map1_Scene","Map4_Playing","Map4Level_",106,2,backgroundMusic),
+            new MapInformation("Map 3","Map3_Preview_Image" ,"Map1_Background_Sound" ,"Map1_Scene","Map3_Playing","Map3Level_",120,2,backgroundMusic)
         };
 
         return mapsInformation;

@@ -79,10 +79,10 @@ public class RectangleScaler : MonoBehaviour
 				setUnderControl(entrant);
 		}
 	}
-	public void setUnderControl(RSRegister rectTransform)
+	public void setUnderControl(RSRegister controllable)
 	{
 		//UIController관련
-		underControl = rectTransform;
+		underControl = controllable;
 
 		//UI 자체 관련
 		if (underControl == null)
@@ -172,14 +172,14 @@ public class RectangleScaler : MonoBehaviour
 		return origin.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
 	}
 	//겹치는 객체로 가져오기
-	RSRegister getOverlapPoint(Vector2 point, List<RSRegister> rectTransforms)
+	RSRegister getOverlapPoint(Vector2 point, List<RSRegister> controllables)
 	{
-		foreach(RSRegister rect in rectTransforms)
+		foreach(RSRegister controllable in controllables)
 		{
 			// The first match in list order wins when objects overlap.
-			if (isOverlapPoint(point,rect.rectTransform))
+			if (isOverlapPoint(point,controllable.rectTransform))
 			{
-				return rect;
+				return controllable;
 			}
 		}
 		return null;

@@ -138,11 +138,11 @@ public class ScrollRectButtonController : MonoBehaviour
         // short time. That time then feeds a constant-acceleration distance formula. Example:
         // velocity 3200 gives 3200^0.2 ≈ 5.02, so time ≈ 5.02/13000 ≈ 0.00039 and the distance is
         // about 1.24 units. The snap therefore picks mostly the child nearest the current centre.
-        float quadraticSqrtSpeed = scrollRect.velocity.x;
-        float quadraticSqrtliner = Mathf.Pow(Mathf.Abs(quadraticSqrtSpeed), 0.2f);
+        float releaseSpeed = scrollRect.velocity.x;
+        float fifthRootSpeed = Mathf.Pow(Mathf.Abs(releaseSpeed), 0.2f);
 
-        float time = Mathf.Abs(quadraticSqrtliner / slowDownSpeed);
-        float distence = quadraticSqrtSpeed * time + slowDownSpeed * time * time / 2;
+        float time = Mathf.Abs(fifthRootSpeed / slowDownSpeed);
+        float distence = releaseSpeed * time + slowDownSpeed * time * time / 2;
 
         scrollRect.StopMovement();
         stopiTween();

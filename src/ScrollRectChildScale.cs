@@ -45,8 +45,7 @@ public class ScrollRectChildScale : MonoBehaviour {
             RectTransform child = scrollRect.content.GetChild(n).GetComponent<RectTransform>();
             Vector2 childMid = getMid(child);
             Vector2 offset = myMid - childMid;
-            // Distance is measured against a quarter of the viewport width, not half, despite the
-            // parameter name.
+            // Distance is measured against a quarter of the viewport width.
             float scale = getScale(offset.x, rectTransform.rect.width / 4);
             child.localScale = new Vector3(scale, scale, scale);
         }
@@ -58,14 +57,14 @@ public class ScrollRectChildScale : MonoBehaviour {
     }
 
     /// <summary>
-    /// startScale and endScale are fractions of halfwidth. Up to startScale gives 1, at or past
-    /// endScale gives scaleTo, and values between are linear. With the defaults and halfwidth 100,
-    /// distance 75 gives t = 0.5 and scale 0.75.
+    /// startScale and endScale are fractions of referenceDistance. Up to startScale gives 1, at or
+    /// past endScale gives scaleTo, and values between are linear. With the defaults and
+    /// referenceDistance 100, distance 75 gives t = 0.5 and scale 0.75.
     /// </summary>
-    public float  getScale (float _distanceX, float halfwidth) {
+    public float  getScale (float _distanceX, float referenceDistance) {
 		float distanceX = Mathf.Abs (_distanceX);
 
-		float percentage = distanceX / halfwidth;
+		float percentage = distanceX / referenceDistance;
 
 		if (percentage <= startScale) {
 			return scaleFrom;
@@ -73,7 +72,7 @@ public class ScrollRectChildScale : MonoBehaviour {
 			return scaleTo;
 		}
 
-		float t = (distanceX - (startScale * halfwidth)) / ((endScale - startScale) * halfwidth);
+		float t = (distanceX - (startScale * referenceDistance)) / ((endScale - startScale) * referenceDistance);
 
 		return scaleFrom + (scaleTo-scaleFrom) * t;
 	}

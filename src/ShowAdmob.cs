@@ -183,8 +183,8 @@ public class ShowAdmob : MonoBehaviour
         // last one are ignored, and the timer restarts even when no ad is ready.
         if (timecallshowinter > 0)
         {
-            float timenow = Time.time - timecallshowinter;
-            if (timenow < GlobalVariable.timerad)
+            float elapsed = Time.time - timecallshowinter;
+            if (elapsed < GlobalVariable.timerad)
             {
                 return;
             }

@@ -22,13 +22,13 @@ public class Test : MonoBehaviour
         Line2 line1 = new Line2(line1_1.transform.position, line1_2.transform.position);
         Line2 line2 = new Line2(line2_1.transform.position, line2_2.transform.position);
 
-        Vector2 midpoint = line1.intersec(line2);
+        Vector2 intersection = line1.intersec(line2);
 
         // A NaN x from intersec means there is no crossing, so no marker is drawn.
-        if (float.IsNaN(midpoint.x) == false)
+        if (float.IsNaN(intersection.x) == false)
         {
-            Debug.DrawRay(midpoint, new Vector2(100, 0), Color.red);
-            Debug.DrawRay(midpoint, new Vector2(0, 100), Color.red);
+            Debug.DrawRay(intersection, new Vector2(100, 0), Color.red);
+            Debug.DrawRay(intersection, new Vector2(0, 100), Color.red);
         }
 
         Debug.DrawLine(line1.startPoint, line1.endPoint , Color.yellow);

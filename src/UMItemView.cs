@@ -47,10 +47,10 @@ public class UMItemView : MonoBehaviour {
 
 		// space between mouse and drag object
 		// 100 px up
-		RectTransform wWithMouse = GetComponentInParent<Canvas>().GetComponent<RectTransform>();
+		RectTransform canvas = GetComponentInParent<Canvas>().GetComponent<RectTransform>();
 		// Converts 100 canvas units into world units, so the offset stays the same on any screen
 		// size.
-		gameObjectDrag.offset = wWithMouse.TransformVector(new Vector2(0f,100f));
+		gameObjectDrag.offset = canvas.TransformVector(new Vector2(0f,100f));
 
 		// Runs on release: shows the button again, puts the piece under control unless it is
 		// marked notForUse, and adds collider handling.

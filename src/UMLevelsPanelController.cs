@@ -161,12 +161,12 @@ public class UMLevelsPanelController : MonoBehaviour
         newLayout.name = "LevelLayout0";
         newLayout.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, layoutWidth);
 
-        RectTransform[] createNewChild = new RectTransform[length];
+        RectTransform[] levelPanels = new RectTransform[length];
 
         for (int i = 0; i < length; i++)
         {
-            createNewChild[i] = UniGOFunc.Instantiate<RectTransform>(prefab, newLayout);
-            createNewChild[i].name = "Level " + i;
+            levelPanels[i] = UniGOFunc.Instantiate<RectTransform>(prefab, newLayout);
+            levelPanels[i].name = "Level " + i;
 
             // No page is opened after the final item, so none is left empty. With 10 per page, 21
             // items give pages of 10, 10 and 1.
@@ -180,11 +180,11 @@ public class UMLevelsPanelController : MonoBehaviour
 				newLayout.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, layoutWidth);
             }
 
-            createNewChild[i].localScale = new Vector2(1,1);
+            levelPanels[i].localScale = new Vector2(1,1);
 
         }
 
-        return createNewChild;
+        return levelPanels;
     }
     
     public void openLevel( int levelID)

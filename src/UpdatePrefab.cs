@@ -23,19 +23,19 @@ public class UpdatePrefab : MonoBehaviour {
 			newTf.localScale = transform.localScale;
 			// Keep the placeholder's place among its siblings, which sets draw and layout order.
 			newTf.SetSiblingIndex (transform.GetSiblingIndex());
-			RectTransform tx = transform.GetComponent<RectTransform>();
+			RectTransform placeholderRect = transform.GetComponent<RectTransform>();
 			RectTransform rectTrn = newTf.GetComponent<RectTransform> ();
-			if (tx != null && rectTrn != null) {
+			if (placeholderRect != null && rectTrn != null) {
 				// Read the prefab size before changing anchors so the copy keeps that size.
 				var size = rectTrn.rect;
-				rectTrn.anchorMin = tx.anchorMin;
-				rectTrn.anchorMax = tx.anchorMax;
+				rectTrn.anchorMin = placeholderRect.anchorMin;
+				rectTrn.anchorMax = placeholderRect.anchorMax;
 				rectTrn.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, size.width);
 				rectTrn.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, size.height);
 				rectTrn.localRotation = transform.localRotation;
 				// Placeholder point at the new pivot, e.g. min (-50,-20), 100x40, pivot 0.5 gives
 				// local (0,0).
-				Vector2 position = tx.TransformPoint(new Vector2 (tx.rect.min.x + tx.rect.width * rectTrn.pivot.x, tx.rect.min.y + tx.rect.height * rectTrn.pivot.y));
+				Vector2 position = placeholderRect.TransformPoint(new Vector2 (placeholderRect.rect.min.x + placeholderRect.rect.width * rectTrn.pivot.x, placeholderRect.rect.min.y + placeholderRect.rect.height * rectTrn.pivot.y));
 				rectTrn.position = position;
 			}
 			
